@@ -1,0 +1,7 @@
+namespace Talmevik
+{
+    public enum ProfileType
+    {
+        UPDATE, DRAW, ALLUPDATE, ALLDRAW
+    }
+}
