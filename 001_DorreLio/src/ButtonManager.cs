@@ -23,16 +23,16 @@ namespace DorreLio {
 
         public Button makeButton(Vector2 position, bool startsOn, ButtonType type) {
             switch (type) {
-                case ButtonType.SinglePush: {
+                case ButtonType.SinglePress: {
                     return new SinglePushButton(position, startsOn);
                 }
                 case ButtonType.Toggle: {
                     return new ToggleSwitch(position, startsOn);
                 }
-                case ButtonType.RepeatedPush: {
+                case ButtonType.RepeatedPress: {
                     return new RepeatedPushButton(position);
                 }
-                case ButtonType.WeightedSwitch: {
+                case ButtonType.WeightSwitch: {
                     return new WeightSwitch(position);
                 }
                 default: {

@@ -3,11 +3,8 @@ using System.Collections.Generic;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
-using StarsSeries.GameObjects;
 using Talmevik;
 using Tilesets;
-using DorreLio.GameObjects.NPCs;
-using DorreLio.GameObjects;
 
 namespace DorreLio
 {

@@ -4,10 +4,7 @@ using System.Linq;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
-using StarsSeries.GameObjects;
 using Talmevik;
-using DorreLio.GameObjects.NPCs;
-using DorreLio.GameObjects.Controls;
 
 namespace DorreLio
 {

@@ -149,7 +149,7 @@ namespace DorreLio
             {
                 // Capture waits until every key and pad button is up, then takes the next one
                 // setControl accepts.
-                if (Keyboard.GetState().GetPressedKeys().Length == 0 && Controls.gamePadPressed(GamePad.GetState(Global.controllingPlayer)) == GamePadButton.NONE)
+                if (Keyboard.GetState().GetPressedKeys().Length == 0 && Controls.gamePadPressed(GamePad.GetState(Global.controllingPlayer)) == Buttons.BigButton)
                 {
                     keyReleased = true;
                 }

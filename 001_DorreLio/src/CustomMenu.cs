@@ -1,7 +1,6 @@
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Graphics;
-using Microsoft.Xna.Framework.Storage;
 
 namespace DorreLio
 {
@@ -11,6 +10,11 @@ namespace DorreLio
     /// </summary>
     class CustomMenu
     {
+        /// <summary>
+        /// Where the cursor starts: on the first spot, travelling towards it.
+        /// </summary>
+        public enum CursorMode { cursorTowards }
+
         public enum Justify
         {
             LEFT,

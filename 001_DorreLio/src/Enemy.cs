@@ -103,7 +103,7 @@ namespace DorreLio
         /// A null type builds a sprite-less enemy (the Pacer probe). Such an instance must not call
         /// draw, reset, attack or kill, because those use sprite or deathSound.
         /// </summary>
-        public Enemy(EnemyType? type)
+        public Enemy(EnemyType? type = null)
         {
             if (type != null)
             {
@@ -279,7 +279,7 @@ namespace DorreLio
             }
         }
 
-        public bool kill(bool sound, string deathAnimation)
+        public bool kill(bool sound, string deathAnimation = null)
         {
             if (alive)
             {

@@ -24,10 +24,8 @@ namespace DorreLio
         public static bool noClipEnabled = false;
         public static bool godModeEnabled = false;
 
-        public static PackageLoader.Package CurrentCustomPackage = null;
+        public static Package CurrentCustomPackage = null;
 
-        public static Microsoft.Xna.Framework.Storage.StorageDevice storageDevice;
-        public static Boolean storageDeviceSet = false;
 
         public static PlayerIndex controllingPlayer = PlayerIndex.One;
 

@@ -288,14 +288,14 @@ namespace DorreLio
 
                     switch (d.type)
                     {
-                        case MapLoader.DoorType.End:
+                        case MapLoader.DoorType.END:
                             // Door and spawn coordinates are stored in tiles and scaled to pixels
                             // here. The offset of (64,128) puts the player point one tile right
                             // and two tiles down from the door's corner.
                             map.playerEnd = (d.position + new Vector2(64, 128));
                             map.endDoorVisible = d.isVisible;
                             break;
-                        case MapLoader.DoorType.Start:
+                        case MapLoader.DoorType.START:
                             map.playerStart = (d.position + new Vector2(64, 128));
                             map.startDoorVisible =d.isVisible;
                             break;
@@ -433,9 +433,9 @@ namespace DorreLio
                 else if (mo is MapLoader.AIWaypointObject)
                 {
                     MapLoader.AIWaypointObject co = (MapLoader.AIWaypointObject)mo;
-                    if (co.waypointType == MapLoader.AIWaypointType.Effort)
+                    if (co.waypointType == MapLoader.AIWaypointType.START)
                         map.aiWaypoints.Insert(0,new Vector2(co.position.X*64, (co.position.Y-1)*64));
-                    else if (co.waypointType == MapLoader.AIWaypointType.HighEffort)
+                    else if (co.waypointType == MapLoader.AIWaypointType.END)
                         map.aiWaypoints.Add(new Vector2(co.position.X * 64, (co.position.Y - 1) * 64));
                     
                 }

@@ -50,6 +50,7 @@ namespace DorreLio {
     static class MapManager {
         // the size of tiles in pixels
         public const int tileSizeX = 64;
+        public const int standardTileSize = tileSizeX;
         public const int tileSizeY = 64;
 
         private static ContentManager themeContentManager;
@@ -91,7 +92,7 @@ namespace DorreLio {
 
         // the "daylight" color on the current map
         public static Color TileAmbientColor {
-            get { return new Color(background.TileAmbientColor.R, background.TileAmbientColor.G, background.TileAmbientColor.B, 255); }
+            get { return new Color(background.TileAmbientColor.R, background.TileAmbientColor.G, background.TileAmbientColor.B, (byte)255); }
         }
 
         //
@@ -477,7 +478,7 @@ namespace DorreLio {
 
             // draw the background onto the render target
             // this will stay the same until the map changes somehow - why re-draw it every loop?
-            background.Draw(null /* null means only render to rendertarget */, Rectangle.Empty, new Rectangle(0, 0, ret.width * MapManager.tileSizeX, ret.height * MapManager.tileSizeY), false /* dont update elements */, BackgroundImporter.Pass.Pass1 /* needed to draw both passes of the background */);
+            background.Draw(null /* null means only render to rendertarget */, Rectangle.Empty, new Rectangle(0, 0, ret.width * MapManager.tileSizeX, ret.height * MapManager.tileSizeY), false /* dont update elements */, BackgroundImporter.Pass.COLOR);
 
             if (currentTheme != null && !Engine.fromAlbum) {
                 // Themes with fewer than two words leave foreground and the particle effect

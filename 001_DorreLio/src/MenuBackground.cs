@@ -185,7 +185,7 @@ namespace DorreLio
         {
             Vector2 offset = new Vector2(650 - background.GetParallaxOf(slideMaxSpeed, currentSlideOffset), 0) + SlideOffset;
 
-            background.Draw(spriteBatch, new Rectangle((int)currentSlideOffset, 0, 1024, 768), new Rectangle(0, 0, bgwidth, 768));
+            background.Draw(spriteBatch, new Rectangle((int)currentSlideOffset, 0, 1024, 768), new Rectangle(0, 0, bgwidth, 768), false, BackgroundImporter.Pass.COLOR);
 
             // Map pegs and lines are drawn only once the slide has come to rest on the right view.
             if (targetSlideOffset == Global.gameProperties.VIRTUALWIDTH - bgwidth && !SlideActive())

@@ -90,7 +90,7 @@ namespace DorreLio
                 {
                     switch (pt.popupType)
                     {
-                        case PopupType.PHOTO:
+                        case PopupType.Normal:
                             popUpWindow.resetPageNumber();
                             // Checked before findPhoto records the photo, so first is true only on
                             // the first pickup.
@@ -106,7 +106,7 @@ namespace DorreLio
                             PlatformSoundManager.PauseAll();
                             Global.gameState.level.HideTitle();
                             break;
-                        case PopupType.MESSAGE:
+                        case PopupType.Instructions:
                             for (int i = 0; i < pt.messageIndices.Length; i++)
                                 PlayerMessager.PostPre(pt.messageIndices[i]);
                             break;

@@ -30,12 +30,12 @@ namespace DorreLio
         }
 
         /// <summary>
-        /// Only Info popups get prerendered. The text is split into pages about 200 pixels narrower
+        /// Only Instructions (message) popups get prerendered. The text is split into pages about 200 pixels narrower
         /// than the virtual width, and the message index for each page is stored in order.
         /// </summary>
         public void prerender(PopUpDialog popUpWindow)
         {
-            if (popupType == MapLoader.PopupType.Info)
+            if (popupType == MapLoader.PopupType.Instructions)
             {
                 popUpWindow.wordWrap = false;
                 popUpWindow.reformatText(text, PlayerMessager.font, Global.gameProperties.VIRTUALWIDTH - 200);
@@ -58,7 +58,7 @@ namespace DorreLio
         /// </summary>
         public void draw(SpriteBatch spriteBatch, float xoff)
         {
-            if (active && popupType == MapLoader.PopupType.Photo)
+            if (active && popupType == MapLoader.PopupType.Normal)
             {
                 MapManager.DrawMapElement(spriteBatch, popUp,
                     new Vector2((float)(shape.bounds.X + shape.pointPosition.X) * 64, (float)(shape.bounds.Y + shape.pointPosition.Y) * 64 + xoff), 0, Vector2.Zero, 1, SpriteEffects.None, Global.gameProperties.photoAlbum.HasPhoto(index) ? 0.5f : 1f);

@@ -71,36 +71,10 @@ namespace DorreLio
         public static string GetString(int index) { if (index >= 0 && index < strings.Count) return strings[index]; Global.Log("Tried to get 'strings' string out of range: '" + index + "'."); return ""; }
         public static string GetLevelString(int index) { if (index >= 0 && index < levels.Count) return levels[index]; Global.Log("Tried to get 'levels' string out of range: '" + index + "'."); return ""; }
 
-        public static Microsoft.Xna.Framework.Storage.StorageContainer OpenContainer()
-        {
-            // The selector is asynchronous. storageDevice may still be unset right after this
-            // call, until FinalizeStorageDevice runs.
-            if (!Global.storageDeviceSet) Profile.SetStorageDevice(Global.controllingPlayer);
-            if (!Global.storageDevice.IsConnected) return null;
-            IAsyncResult result = Global.storageDevice.BeginOpenContainer("Profiles", null, null);
-            // Blocks the calling thread until the container opens.
-            result.AsyncWaitHandle.WaitOne();
-            Microsoft.Xna.Framework.Storage.StorageContainer container = Global.storageDevice.EndOpenContainer(result);
-            // Close the wait handle.
-            result.AsyncWaitHandle.Close();
-
-            return container;
-        }
         public static void EndGamerPrivledgesMsg(IAsyncResult res)
         {
         }
     
-        public static void SetStorageDevice(Microsoft.Xna.Framework.PlayerIndex player)
-        {
-            Microsoft.Xna.Framework.Storage.StorageDevice.BeginShowSelector(player, new AsyncCallback(Profile.FinalizeStorageDevice), null);
-            Global.storageDeviceSet = true;
-        }
-        public static void FinalizeStorageDevice(IAsyncResult result)
-        {
-            Global.storageDevice = Microsoft.Xna.Framework.Storage.StorageDevice.EndShowSelector(result);
-            Global.storageDeviceSet = true;
-        }
-
         /// <summary>
         /// Line n of strings.txt becomes index n, because of the empty placeholder at index 0;
         /// levels.txt follows the same rule. A missing file throws from the language setter.
@@ -139,18 +113,6 @@ namespace DorreLio
                 if (languages[i].Split(Path.DirectorySeparatorChar).Last().ToLower() == lang)
                     return i;
             return 0;
-        }
-        private bool GetNonSteamProfileReadStream(out Stream stream)
-        {
-            var container = OpenContainer();
-            string filename = ".prof";
-            if (!container.FileExists(filename)) 
-            {
-                stream = null;
-                return false; 
-            }
-            stream = new ContainerFileStream(container.OpenFile(filename, FileMode.Open), container);
-            return true;
         }
         private bool GetProfileReadStream(out Stream stream)
         {

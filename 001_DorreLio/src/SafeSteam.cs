@@ -1,6 +1,5 @@
 using Steamworks;
 using Microsoft.Xna.Framework;
-using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Graphics;
 
 namespace DorreLio
@@ -50,10 +49,10 @@ namespace DorreLio
 
         public static void UnsetAllAchievements()
         {
-            // Clears every id from COMPLETE_LOWER up to but excluding MAX, relying on the enum
+            // Clears every id from COMPLETE_LOWER up to but excluding COUNT, relying on the enum
             // values being contiguous.
             for (AchievementManager.AchievementId id = AchievementManager.AchievementId.COMPLETE_LOWER; 
-                id < AchievementManager.AchievementId.MAX; 
+                id < AchievementManager.AchievementId.COUNT; 
                 id++)
             {
                 SteamUserStats.ClearAchievement(id.ToString());

@@ -15,13 +15,14 @@ namespace DorreLio
         {
             IN = 0,
             OUT = 1,
-            OUTTHENIN = 2
+            OUTTHENIN = 2,
+            NONE = 3
         }
         private Color current;
         private Color background;
         private TimeSpan taking;
         private TimeSpan taken;
-        private FadeMode currentMode;
+        private FadeMode currentMode = FadeMode.NONE;
         private bool overridea = false;
 
         public ScreenFader()

@@ -16,7 +16,7 @@ namespace DorreLio
     class Spawner : Target
     {
         public Vector2 position;
-        EnemyType enemyType;
+        MapLoader.EnemyType enemyType;
         int maxChildren;
         float interval;
         bool startsLeft;
@@ -36,7 +36,7 @@ namespace DorreLio
 
         List<Enemy> children = new List<Enemy>();
 
-        public Spawner(Vector2 position, EnemyType enemyType, float interval, int maxChildren, bool startsLeft)
+        public Spawner(Vector2 position, MapLoader.EnemyType enemyType, float interval, int maxChildren, bool startsLeft)
         {
             this.position = position;
             this.enemyType = enemyType;
@@ -66,7 +66,7 @@ namespace DorreLio
             Global.gameState.enemies.addEnemy(child);
         }
 
-        private Enemy makeEnemy(EnemyType type)
+        private Enemy makeEnemy(MapLoader.EnemyType type)
         {
             // A type not handled by the switch returns null.
             Enemy child = null; //will never actually be null because we're using an enum type
@@ -75,16 +75,16 @@ namespace DorreLio
 
             switch (type)
             {
-                case EnemyType.CLIMBER:
+                case MapLoader.EnemyType.Climber:
                     child = new Climber((int)position.X, (int)position.Y, new Vector2(100 * dir, 0));
                     break;
-                case EnemyType.WALKER:
+                case MapLoader.EnemyType.Walker:
                     child = new Walker((int)position.X, (int)position.Y, 100 * dir);
                     break;
-                case EnemyType.PACER:
+                case MapLoader.EnemyType.Pacer:
                     child = new Pacer((int)position.X, (int)position.Y, 100 * dir);
                     break;
-                case EnemyType.FLYER:
+                case MapLoader.EnemyType.Flyer:
                     child = new Flyer((int)position.X, (int)position.Y, 100 * dir);
                     break;
             }

@@ -24,5 +24,13 @@ namespace DorreLio
             spriteBatch.DrawString(font, text, position + shadowOffset, shadowColor, 0, Vector2.Zero, scale, SpriteEffects.None, 1);
             spriteBatch.DrawString(font, text, position, color, 0, Vector2.Zero, scale, SpriteEffects.None, 1);
         }
+
+        /// <summary>
+        /// The height of one line of text.
+        /// </summary>
+        public static int GetHeight(this SpriteFont font)
+        {
+            return font.LineSpacing;
+        }
     }
 }

@@ -2,7 +2,6 @@ using System;
 using Microsoft.Xna.Framework;
 using Talmevik;
 using Microsoft.Xna.Framework.Graphics;
-using SpriteAnimation;
 
 namespace DorreLio
 {

@@ -150,12 +150,12 @@ namespace DorreLio
                     {
                         if (position.X + width < tri.fullRectangle().Right)
                         {
-                            slopeRotation = (tri.positiveSlope? -tri.angle() : tri.angle());
+                            slopeRotation = (float)(tri.positiveSlope? -tri.angle() : tri.angle());
                         }
                     }
                     else if(!tri.positiveSlope)
                     {
-                        slopeRotation = (tri.positiveSlope? -tri.angle() : tri.angle());
+                        slopeRotation = (float)(tri.positiveSlope? -tri.angle() : tri.angle());
                     }
                     
                 }

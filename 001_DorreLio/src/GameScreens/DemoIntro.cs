@@ -3,7 +3,7 @@ using System.Linq;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
-using System.Windows.Forms;
+using TextCopy;
 using System.Diagnostics;
 
 namespace DorreLio.GameScreens
@@ -65,8 +65,8 @@ namespace DorreLio.GameScreens
                     // register the press but do nothing.
                     if (r.Contains(new Point(Mouse.GetState().X, Mouse.GetState().Y)))
                     {
-                        Clipboard.SetText(greenlightLink);
-                        Process.Start(greenlightLink);
+                        ClipboardService.SetText(greenlightLink);
+                        Process.Start(new ProcessStartInfo(greenlightLink) { UseShellExecute = true });
                         copied = true;
                     }
                 }

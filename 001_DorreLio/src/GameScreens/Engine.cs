@@ -2,8 +2,7 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Audio;
-using DorreLio.Controls;
-using DorreLio.Sprites;
+using Sprites;
 using Talmevik;
 
 namespace DorreLio.GameScreens
@@ -160,7 +159,7 @@ namespace DorreLio.GameScreens
             // but this method does not.
             MapManager.background.SetOffset(Global.gameState.level.currentMap.backgroundOffset);
             // The world bounds assume 64-pixel tiles, e.g. a 100×20 map covers 6400×1280 pixels.
-            MapManager.background.Draw(cameraBatch, Global.gameState.camera.Bounds, new Rectangle(0, 0, Global.gameState.level.currentMap.width * 64, Global.gameState.level.currentMap.height * 64), false, BackgroundImporter.Pass.Color);
+            MapManager.background.Draw(cameraBatch, Global.gameState.camera.Bounds, new Rectangle(0, 0, Global.gameState.level.currentMap.width * 64, Global.gameState.level.currentMap.height * 64), false, BackgroundImporter.Pass.COLOR);
             
             FpsCounter.EndProfile(changablePointerForProfiler);
 

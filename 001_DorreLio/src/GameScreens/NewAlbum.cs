@@ -1,16 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Windows.Forms;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
-using StarsSeries.GameScreens;
-using DorreLio.GameObjects;
-using DorreLio.GameObjects.NPCs;
 using Talmevik;
-using TiledLib;
-using AdvanceSystem;
 
 namespace DorreLio.GameScreens
 {
@@ -305,7 +299,7 @@ namespace DorreLio.GameScreens
             // when screen all on
             if (TransitionPosition == 0)
             {
-                AdvanceSystem.ControlManager controlManager = Global.gameState.controlManager;
+                Controls controlManager = Global.gameState.controlManager;
 
 				// Paging and leaving are locked out while a background is loading; page scrolling
 				// below is not.

@@ -190,8 +190,8 @@ namespace DorreLio.GameScreens
                     {
                         // The link is copied to the clipboard and opened, and copied switches on
                         // the notice drawn below the text.
-                        System.Windows.Forms.Clipboard.SetText(greenlightLink);
-                        Process.Start(greenlightLink);
+                        TextCopy.ClipboardService.SetText(greenlightLink);
+                        Process.Start(new ProcessStartInfo(greenlightLink) { UseShellExecute = true });
                         copied = true;
                     }
                 }

@@ -6,7 +6,6 @@ using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
-using Microsoft.Xna.Framework.Storage;
 using Microsoft.Xna.Framework.Media;
 using BackgroundImporter;
 using Talmevik;
@@ -232,7 +231,7 @@ namespace DorreLio.GameScreens
         {
             #region cameraBatch drawing
 
-            background.Draw(cameraBatch, Global.gameState.camera.Bounds, new Rectangle(0, 0, 30000, 2000), false, Pass.BackgroundPass);
+            background.Draw(cameraBatch, Global.gameState.camera.Bounds, new Rectangle(0, 0, 30000, 2000), false, Pass.COLOR);
 
             float fade = 0;
             // Past the end, fade rises from 0 to 1 over 150 units, for example bgxoff 13775 gives
