@@ -23,6 +23,9 @@ namespace DorreLio
         public Game1()
         {
             graphics = new GraphicsDeviceManager(this);
+            // The device starts at the virtual size: the camera takes its view from it.
+            graphics.PreferredBackBufferWidth = Global.gameProperties.VIRTUALWIDTH;
+            graphics.PreferredBackBufferHeight = Global.gameProperties.VIRTUALHEIGHT;
             Content.RootDirectory = "Content";
             // MapManager's static constructor needs the game, so it is set before anything else.
             Global.gameProperties.game = this;
@@ -52,14 +55,6 @@ namespace DorreLio
             ZoneManager.Load();
             properties.PopulateProfile();
 
-            // No saved profile yet: the screen's current mode.
-            if (Profile.screenWidth == 0 || Profile.screenHeight == 0)
-            {
-                Profile.screenWidth = GraphicsAdapter.DefaultAdapter.CurrentDisplayMode.Width;
-                Profile.screenHeight = GraphicsAdapter.DefaultAdapter.CurrentDisplayMode.Height;
-            }
-            Resolution.SetResolution(Profile.screenWidth, Profile.screenHeight, Profile.Fullscreen);
-
             AchievementManager.LoadContent();
             PlayerMessager.LoadContent();
             ScreenFlash.LoadContent();
@@ -79,6 +74,14 @@ namespace DorreLio
             state.screenFader = new ScreenFader();
             state.popUpManager = new PopUpManager();
             state.menubg = new MenuBackground();
+
+            // No saved profile yet: the screen's current mode.
+            if (Profile.screenWidth == 0 || Profile.screenHeight == 0)
+            {
+                Profile.screenWidth = GraphicsAdapter.DefaultAdapter.CurrentDisplayMode.Width;
+                Profile.screenHeight = GraphicsAdapter.DefaultAdapter.CurrentDisplayMode.Height;
+            }
+            Resolution.SetResolution(Profile.screenWidth, Profile.screenHeight, Profile.Fullscreen);
 
             properties.screenManager = new ScreenManager(this);
             Components.Add(properties.screenManager);

@@ -34,14 +34,14 @@ namespace PlaceholderContent
             w.Write((byte)value);
         }
 
-        /// <summary>A blank opaque white texture.</summary>
+        /// <summary>A blank texture: half-transparent light grey (premultiplied), so layers stay visible.</summary>
         public static byte[] Texture(int width, int height)
         {
             return File(w =>
             {
                 w.Write(0); w.Write(width); w.Write(height); w.Write(1);
                 w.Write(width * height * 4);
-                for (int i = 0; i < width * height * 4; i++) w.Write((byte)255);
+                for (int i = 0; i < width * height; i++) w.Write(new byte[] { 100, 100, 100, 128 });
             }, "Texture2DReader");
         }
     }
