@@ -16,12 +16,7 @@ namespace GameTests
             GameHost.Boot();
             Assert.Equal(new[] { "NewMainMenu", "InputSelection", "SplashGame", "Splash" }, GameHost.BootScreens);
 
-            GameHost.Press(Keys.Enter);
-            GameHost.Until(() => GameHost.Top is SplashGame);
-            GameHost.Press(Keys.Enter);
-            GameHost.Until(() => GameHost.Top is InputSelection && GameHost.Top.TransitionPosition == 0);
-            GameHost.Press(Keys.Enter);
-            GameHost.Until(() => GameHost.Top is NewMainMenu);
+            GameHost.ToMainMenu();
             Assert.False(Global.XBoxController);
             Assert.False(File.Exists("log.txt") && File.ReadAllText("log.txt").Contains("Exception"));
         }

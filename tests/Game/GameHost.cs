@@ -32,6 +32,24 @@ namespace GameTests
             keys = (List<Keys>)typeof(Keyboard).GetField("_keys", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
         }
 
+        /// <summary>Boots if needed and presses Enter through the splashes to the main menu.</summary>
+        public static void ToMainMenu()
+        {
+            Boot();
+            Until(() =>
+            {
+                if (Top is DorreLio.GameScreens.NewMainMenu) return Top.TransitionPosition == 0;
+                if (Top.TransitionPosition == 0 && !Top.IsExiting) Press(Keys.Enter);
+                return false;
+            });
+        }
+
+        /// <summary>The log's exceptions since the game started.</summary>
+        public static string Errors
+        {
+            get { return File.Exists("log.txt") ? string.Join("\n", File.ReadAllLines("log.txt").Where(l => l.Contains("Exception"))) : ""; }
+        }
+
         public static void Frames(int count)
         {
             for (int i = 0; i < count; i++) Game.RunOneFrame();
@@ -42,7 +60,8 @@ namespace GameTests
             keys.Add(key);
             Frames(holdFrames);
             keys.Remove(key);
-            Frames(2);
+            // Menu cursors ignore presses while they travel (0.1 s).
+            Frames(8);
         }
 
         public static void Hold(Keys key) { keys.Add(key); }

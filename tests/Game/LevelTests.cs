@@ -1,0 +1,66 @@
+using System.Linq;
+using DorreLio;
+using DorreLio.GameScreens;
+using Microsoft.Xna.Framework.Input;
+using Xunit;
+
+namespace GameTests
+{
+    [Collection("game")]
+    public class LevelTests
+    {
+        /// <summary>From the main menu: PLAY, open the zone, pick a row.</summary>
+        internal static void PlayFromOverworld(int row)
+        {
+            GameHost.ToMainMenu();
+            GameHost.Press(Keys.Enter);
+            GameHost.Until(() => GameHost.Top is Overworld && GameHost.Top.TransitionPosition == 0 && !Global.gameState.menubg.SlideActive());
+            GameHost.Press(Keys.Enter);
+            GameHost.Frames(60);
+            for (int i = 0; i < 3; i++) GameHost.Press(Keys.Up);
+            for (int i = 0; i < row; i++) GameHost.Press(Keys.Down);
+            GameHost.Press(Keys.Enter);
+            GameHost.Until(() => GameHost.Top is Engine);
+        }
+
+        /// <summary>From a level: pause, Quit to the overworld, back to the main menu.</summary>
+        internal static void QuitToMainMenu()
+        {
+            // Escape first closes a popup the walk may have opened.
+            GameHost.Until(() =>
+            {
+                if (GameHost.Top is Pause) return GameHost.Top.TransitionPosition == 0;
+                GameHost.Press(Keys.Escape);
+                return false;
+            });
+            for (int i = 0; i < 4; i++) GameHost.Press(Keys.Down);
+            GameHost.Press(Keys.Enter);
+            // The overworld comes back with the zone's list open: back closes it, then leaves.
+            GameHost.Until(() =>
+            {
+                if (GameHost.Top is NewMainMenu) return GameHost.Top.TransitionPosition == 0;
+                if (GameHost.Top.TransitionPosition == 0 && !GameHost.Top.IsExiting) GameHost.Press(Keys.Escape);
+                return false;
+            });
+        }
+
+        [Fact]
+        public void EachShippedLevelLoadsAndPlays()
+        {
+            GameHost.ToMainMenu();
+            Assert.Equal(2, ZoneManager.officialCount);
+            for (int n = 0; n < ZoneManager.officialCount; n++)
+            {
+                ZoneManager.progression[n].loadUnlock();
+                ZoneManager.RefreshAll();
+                PlayFromOverworld(n + 1);
+                Assert.Equal((n, new[] { 40, 48 }[n]), (Global.gameState.level.currentLevel, Global.gameState.level.currentMap.width));
+                GameHost.Hold(Keys.Right);
+                GameHost.Frames(180);
+                GameHost.Release(Keys.Right);
+                Assert.Equal("", GameHost.Errors);
+                QuitToMainMenu();
+            }
+        }
+    }
+}
