@@ -15,7 +15,7 @@ namespace Editor
         /// <summary>
         /// Shared type given to every newly created button.
         /// </summary>
-        public static MapLoader.ButtonType selectedType = MapLoader.ButtonType.Limited;
+        public static MapLoader.ButtonType selectedType = MapLoader.ButtonType.SinglePress;
         public bool startState;
         public MapLoader.ButtonType type;
         public double rotation;

@@ -176,9 +176,9 @@ namespace Editor {
             bool foundStartDoor = false;
 
             foreach (MapObject o in lr) {
-                if (((DoorObject)o).type == DoorType.start) {
+                if (((DoorObject)o).type == DoorType.START) {
                     foundStartDoor = true;
-                } else if (((DoorObject)o).type == DoorType.end) {
+                } else if (((DoorObject)o).type == DoorType.END) {
                     foundEndDoor = true;
                 }
             }
@@ -367,16 +367,16 @@ namespace Editor {
                 ButtonObject.selectedType = ((ButtonObject)Global.gameProperties.map.selectedObject).type;
                 switch (ButtonObject.selectedType)
                 {
-                    case ButtonType.single:
+                    case ButtonType.SinglePress:
                         MainForm.instance.objpanelButton_singlePush.Checked = true;
                         break;
-                    case ButtonType.toggle:
+                    case ButtonType.Toggle:
                         MainForm.instance.objpanelButton_toggle.Checked = true;
                         break;
-                    case ButtonType.repeat:
+                    case ButtonType.RepeatedPress:
                         MainForm.instance.objpanelButton_repeatPush.Checked = true;
                         break;
-                    case ButtonType.weighted:
+                    case ButtonType.WeightSwitch:
                         MainForm.instance.objpanelButton_weightSwitch.Checked = true;
                         break;
                 }
@@ -434,7 +434,7 @@ namespace Editor {
                 objpanelSpawner.Invalidate();
             } else if (obj is AIWaypointObject) {
                 mopAIWP = true;
-                if (((AIWaypointObject)Global.gameProperties.map.selectedObject).type == AIWaypointType.StartWaypoint) {
+                if (((AIWaypointObject)Global.gameProperties.map.selectedObject).type == AIWaypointType.START) {
                     aiwpStart.Checked = true;
                 } else {
                 	aiwpEnd.Checked = true;
@@ -755,9 +755,9 @@ namespace Editor {
         void aiwpTypeChanged(object sender, EventArgs e) {
             if (Global.gameProperties.map.selectedObject is AIWaypointObject) {
                 if (aiwpStart.Checked) {
-                    ((AIWaypointObject)Global.gameProperties.map.selectedObject).type = AIWaypointType.StartWaypoint;
+                    ((AIWaypointObject)Global.gameProperties.map.selectedObject).type = AIWaypointType.START;
                 } else {
-                    ((AIWaypointObject)Global.gameProperties.map.selectedObject).type = AIWaypointType.ScanWaypoint;
+                    ((AIWaypointObject)Global.gameProperties.map.selectedObject).type = AIWaypointType.END;
                 }
             }
         }
@@ -839,13 +839,13 @@ namespace Editor {
                 var button = (ButtonObject)Global.gameProperties.map.selectedObject;
                 
                 if (control == objpanelButton_singlePush) {
-                    button.type = ButtonType.single;
+                    button.type = ButtonType.SinglePress;
                 } else if (control == objpanelButton_toggle) {
-                    button.type = ButtonType.toggle;
+                    button.type = ButtonType.Toggle;
                 } else if (control == objpanelButton_repeatPush) {
-                    button.type = ButtonType.repeat;
+                    button.type = ButtonType.RepeatedPress;
                 } else {
-                    button.type = ButtonType.weighted;
+                    button.type = ButtonType.WeightSwitch;
                 }
                 ButtonObject.selectedType = button.type;
             }

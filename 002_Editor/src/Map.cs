@@ -83,7 +83,7 @@ namespace Editor
 
         public Map(Vector2 size)
         {
-            tiles = new TileGroup(size);
+            tiles = new TileGroup(size, Global.TILESIZEX, Global.TILESIZEY, null);
             objects = new List<MapObject>();
             background = ThemeManager.background.defaultlayers;
         }
@@ -103,7 +103,7 @@ namespace Editor
         {
             ThemeManager.background.SetOffset(this.backgroundOffset);
             if (MainForm.instance.ShowBackground)
-                ThemeManager.background.Draw(batch, new Rectangle(0, 0, Width * 64, Height * 64), new Rectangle(0, 0, Width * 64, Height * 64), false);
+                ThemeManager.background.Draw(batch, new Rectangle(0, 0, Width * 64, Height * 64), new Rectangle(0, 0, Width * 64, Height * 64), false, Pass.COLOR);
             if (MainForm.instance.ShowTiles)
                 tiles.Draw(batch);
             if (MainForm.instance.ShowObjects)
@@ -393,7 +393,7 @@ namespace Editor
             ThemeManager.SetTheme("common interior", true);
             ThemeManager.background.SetDefaultLayers();
             background = ThemeManager.background.defaultlayers;
-            this.tiles = new TileGroup(size);
+            this.tiles = new TileGroup(size, Global.TILESIZEX, Global.TILESIZEY, null);
             this.objects = new List<MapObject>();
         }
 

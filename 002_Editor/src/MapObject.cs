@@ -40,9 +40,9 @@ namespace Editor
             switch (name)
             {
                 case "start door":
-                    return new DoorObject(Vector2.Zero, MapLoader.DoorType.Start);
+                    return new DoorObject(Vector2.Zero, MapLoader.DoorType.START);
                 case "end door":
-                    return new DoorObject(Vector2.Zero, MapLoader.DoorType.End);
+                    return new DoorObject(Vector2.Zero, MapLoader.DoorType.END);
                 case "end door zone":
                     {
                         DoorZoneObject end = new DoorZoneObject(Vector2.Zero);
@@ -90,7 +90,7 @@ namespace Editor
                         return newCheckpoint;
                     }
                 case "ai waypoint":
-                    return new AIWaypointObject(Vector2.Zero, MapLoader.AIWaypointType.Forward);
+                    return new AIWaypointObject(Vector2.Zero, MapLoader.AIWaypointType.START);
                 case "image":
                     return new ImageObject(Vector2.Zero, "");
                 default:

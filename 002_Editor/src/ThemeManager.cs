@@ -156,7 +156,7 @@ namespace Editor {
             if(obj is DoorObject){
                 if(!((DoorObject)obj).isVisible){
                     return nodoor_image;
-                }else if(((DoorObject)obj).type == DoorType.EXIT){
+                }else if(((DoorObject)obj).type == DoorType.END){
                     return door_end; 
                 }else{
                     return door_start;

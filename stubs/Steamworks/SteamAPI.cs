@@ -49,6 +49,8 @@ namespace Steamworks
 
     public enum EResult { k_EResultOK = 1, k_EResultFail = 2, k_EResultInvalidParam = 8 }
 
+    public enum EWorkshopFileType { k_EWorkshopFileTypeCommunity = 0 }
+
     public enum EWorkshopFileAction { k_EWorkshopFileActionPlayed = 0, k_EWorkshopFileActionCompleted = 1 }
 
     public struct UserStatsReceived_t { public ulong m_nGameID; public EResult m_eResult; }
@@ -58,10 +60,14 @@ namespace Steamworks
     public struct RemoteStoragePublishedFileUnsubscribed_t { public PublishedFileId_t m_nPublishedFileId; }
     public struct ItemInstalled_t { public PublishedFileId_t m_nPublishedFileId; }
     public struct RemoteStorageSetUserPublishedFileActionResult_t { public EResult m_eResult; public PublishedFileId_t m_nPublishedFileId; }
+    public struct CreateItemResult_t { public EResult m_eResult; public PublishedFileId_t m_nPublishedFileId; }
     public struct LeaderboardFindResult_t { public ulong m_hSteamLeaderboard; public byte m_bLeaderboardFound; }
 
     public static class SteamUGC
     {
+        /// <summary>Nothing is published: the call's result never arrives.</summary>
+        public static SteamAPICall_t CreateItem(AppId_t nConsumerAppId, EWorkshopFileType eFileType) { return new SteamAPICall_t(); }
+
         public static uint GetNumSubscribedItems() { return 0; }
         public static uint GetSubscribedItems(PublishedFileId_t[] pvecPublishedFileID, uint cMaxEntries) { return 0; }
 

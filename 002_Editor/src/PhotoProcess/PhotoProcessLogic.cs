@@ -4,7 +4,10 @@ using System.Linq;
 using System.IO;
 using MapLoader;
 
-namespace PhotoProcess {
+namespace Editor.PhotoProcess {
+    using MapObject = MapLoader.MapObject;
+    using PopupTrigger = MapLoader.PopupTrigger;
+
     static class PhotoProcessLogic {
         /// <summary>
         /// Populates the levels based on the information found in Photos/
@@ -47,7 +50,7 @@ namespace PhotoProcess {
                     // against album indices, the same filter ProcessLogic uses.
                     List<MapObject> photoList = map.GetObjectsOfType<PopupTrigger>();
                     for (int j = photoList.Count - 1; j >= 0; j--)
-                        if (((PopupTrigger)photoList[j]).popupType == PopupType.BACKGROUND) photoList.RemoveAt(j);
+                        if (((PopupTrigger)photoList[j]).popupType == PopupType.Instructions) photoList.RemoveAt(j);
                     foreach (MapObject photo in photoList) {
                         PopupTrigger pt = (PopupTrigger)photo;
                         // albumIndex has to be one that ProcessLogic assigned, or names[] is
@@ -102,7 +105,7 @@ namespace PhotoProcess {
 
                     List<MapObject> photoList = map.GetObjectsOfType<PopupTrigger>();
                     for (int j = photoList.Count - 1; j >= 0; j--)
-                        if (((PopupTrigger)photoList[j]).popupType == PopupType.BACKGROUND) photoList.RemoveAt(j);
+                        if (((PopupTrigger)photoList[j]).popupType == PopupType.Instructions) photoList.RemoveAt(j);
 
                     // Selection sort by X, so captions are numbered from left to right within each
                     // level; objects with equal X keep their list order.

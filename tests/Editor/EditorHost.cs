@@ -1,0 +1,29 @@
+using System;
+using Xunit;
+
+namespace EditorTests
+{
+    /// <summary>
+    /// The editor's main window, created once as Program.Main creates it; shown, which
+    /// creates its map view and runs Game1.Initialize. Needs a display: the README runs the tests under
+    /// xvfb-run, from the test output folder (the editor reads Content/ from the working folder).
+    /// </summary>
+    static class EditorHost
+    {
+        public static Editor.MainForm Form;
+
+        public static Editor.MainForm Start()
+        {
+            if (Form == null)
+            {
+                Form = new Editor.MainForm(null);
+                Form.Show();
+                System.Windows.Forms.Application.DoEvents();
+            }
+            return Form;
+        }
+    }
+
+    [CollectionDefinition("editor", DisableParallelization = true)]
+    public class EditorCollection { }
+}
