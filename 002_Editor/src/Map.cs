@@ -390,7 +390,7 @@ namespace Editor
             filename = null;
             unsavedChanges = false;
             this.backgroundOffset = Vector2.Zero;
-            ThemeManager.SetTheme("common interior", true);
+            theme = "common interior";
             ThemeManager.background.SetDefaultLayers();
             background = ThemeManager.background.defaultlayers;
             this.tiles = new TileGroup(size, Global.TILESIZEX, Global.TILESIZEY, null);

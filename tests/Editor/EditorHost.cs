@@ -11,6 +11,8 @@ namespace EditorTests
     static class EditorHost
     {
         public static Editor.MainForm Form;
+        /// <summary>The size and theme of the map Game1.Initialize made.</summary>
+        public static (int, int, string) StartMap;
 
         public static Editor.MainForm Start()
         {
@@ -19,6 +21,8 @@ namespace EditorTests
                 Form = new Editor.MainForm(null);
                 Form.Show();
                 System.Windows.Forms.Application.DoEvents();
+                Editor.Map map = Editor.Global.gameProperties.map;
+                StartMap = (map.Width, map.Height, map.theme);
             }
             return Form;
         }

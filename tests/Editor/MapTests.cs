@@ -10,9 +10,7 @@ namespace EditorTests
         public void StartBuildsTheDefaultMap()
         {
             EditorHost.Start();
-            Map map = Global.gameProperties.map;
-            Assert.Equal((40, 40), (map.Width, map.Height));
-            Assert.Equal("default", map.theme);
+            Assert.Equal((40, 40, "default"), EditorHost.StartMap);
             Assert.Equal(Tilesets.TilesetManager.GetTileset("stone"), Tilesets.TilesetManager.GetTileset(1));
             Assert.NotNull(Tilesets.TilesetManager.GetTileset("stone"));
         }
