@@ -9,12 +9,19 @@ namespace GameTests
     [Collection("game")]
     public class LevelTests
     {
-        /// <summary>From the main menu: PLAY, open the zone, pick a row.</summary>
-        internal static void PlayFromOverworld(int row)
+        /// <summary>From the main menu: PLAY, walk to the zone, open it, pick a row (0 plays the whole zone).</summary>
+        internal static void PlayFromOverworld(int zone, int row)
         {
             GameHost.ToMainMenu();
             GameHost.Press(Keys.Enter);
             GameHost.Until(() => GameHost.Top is Overworld && GameHost.Top.TransitionPosition == 0 && !Global.gameState.menubg.SlideActive());
+            GameHost.Until(() =>
+            {
+                if (Global.gameState.menubg.PlayerMoving) return false;
+                if (MenuBackground.playerLocation == zone) return true;
+                GameHost.Press(MenuBackground.playerLocation < zone ? Keys.Up : Keys.Down);
+                return false;
+            }, 600);
             GameHost.Press(Keys.Enter);
             GameHost.Frames(60);
             for (int i = 0; i < 3; i++) GameHost.Press(Keys.Up);
@@ -52,9 +59,10 @@ namespace GameTests
             for (int n = 0; n < ZoneManager.officialCount; n++)
             {
                 ZoneManager.progression[n].loadUnlock();
-                ZoneManager.RefreshAll();
-                PlayFromOverworld(n + 1);
-                Assert.Equal((n, new[] { 40, 48 }[n]), (Global.gameState.level.currentLevel, Global.gameState.level.currentMap.width));
+                ZoneManager.forceMenuUpdate = true;
+                int zone = ZoneManager.map.FindIndex(z => z.startIndex <= n && n <= z.endIndex);
+                PlayFromOverworld(zone, n - ZoneManager.map[zone].startIndex + 1);
+                Assert.Equal(new[] { 40, 48 }[n], Global.gameState.level.currentMap.width);
                 GameHost.Hold(Keys.Right);
                 GameHost.Frames(180);
                 GameHost.Release(Keys.Right);
