@@ -5,6 +5,7 @@ using System.Linq;
 using System.Reflection;
 using DorreLio;
 using Microsoft.Xna.Framework.Input;
+using DorreLio.GameScreens;
 using Xunit;
 
 namespace GameTests
@@ -32,16 +33,40 @@ namespace GameTests
             keys = (List<Keys>)typeof(Keyboard).GetField("_keys", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
         }
 
-        /// <summary>Boots if needed and presses Enter through the splashes to the main menu.</summary>
+        /// <summary>
+        /// Boots if needed and goes back to the main menu the way a player would: Enter through
+        /// the splashes, Quit from the pause menu, back (Escape) from every other screen.
+        /// </summary>
         public static void ToMainMenu()
         {
             Boot();
             Until(() =>
             {
-                if (Top is DorreLio.GameScreens.NewMainMenu) return Top.TransitionPosition == 0;
-                if (Top.TransitionPosition == 0 && !Top.IsExiting) Press(Keys.Enter);
+                GameScreen top = Top;
+                if (top is NewMainMenu) return top.TransitionPosition == 0;
+                if (top.TransitionPosition > 0 || top.IsExiting) return false;
+                if (top is Splash || top is SplashGame || top is InputSelection || top is NewCredits)
+                    Press(Keys.Enter);
+                else if (top is Pause)
+                {
+                    for (int i = 0; i < 4; i++) Press(Keys.Down);
+                    Press(Keys.Enter);
+                }
+                else if (top is Overworld && Global.gameState.menubg.SlideActive())
+                    return false;
+                else
+                    Press(Keys.Escape);
                 return false;
-            });
+            }, 3000);
+        }
+
+        /// <summary>From the main menu, picks an entry: 0 Play, 1 Options, 2 Album, 3 Achievements, 4 Credits.</summary>
+        public static void MainMenu(int option)
+        {
+            ToMainMenu();
+            for (int i = 0; i < 5; i++) Press(Keys.Up);
+            for (int i = 0; i < option; i++) Press(Keys.Down);
+            Press(Keys.Enter);
         }
 
         /// <summary>The log's exceptions since the game started.</summary>
@@ -50,9 +75,11 @@ namespace GameTests
             get { return File.Exists("log.txt") ? string.Join("\n", File.ReadAllLines("log.txt").Where(l => l.Contains("Exception"))) : ""; }
         }
 
+        static long frame;
+
         public static void Frames(int count)
         {
-            for (int i = 0; i < count; i++) Game.RunOneFrame();
+            for (int i = 0; i < count; i++) { Game.RunOneFrame(); frame++; }
         }
 
         public static void Press(Keys key, int holdFrames = 2)
@@ -72,15 +99,19 @@ namespace GameTests
             get { return Global.gameProperties.screenManager.Peek(); }
         }
 
-        /// <summary>Runs frames until the condition holds, failing after the given count.</summary>
-        public static void Until(Func<bool> condition, int maxFrames = 1200)
+        /// <summary>
+        /// Runs frames until the condition holds (it may press keys itself), failing after the
+        /// given number of frames.
+        /// </summary>
+        public static void Until(Func<bool> condition, int maxFrames = 1200, Func<string> state = null)
         {
-            for (int i = 0; i < maxFrames; i++)
+            long end = frame + maxFrames;
+            while (frame < end)
             {
                 if (condition()) return;
-                Game.RunOneFrame();
+                Frames(1);
             }
-            Assert.True(condition(), "condition not reached; screens: " + string.Join(", ", Global.gameProperties.screenManager.GetScreens().Select(s => s.GetType().Name)));
+            Assert.True(condition(), (state == null ? "" : state() + "; ") + "condition not reached; screens: " + string.Join(", ", Global.gameProperties.screenManager.GetScreens().Select(s => s.GetType().Name)));
         }
     }
 

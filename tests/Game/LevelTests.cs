@@ -12,8 +12,7 @@ namespace GameTests
         /// <summary>From the main menu: PLAY, walk to the zone, open it, pick a row (0 plays the whole zone).</summary>
         internal static void PlayFromOverworld(int zone, int row)
         {
-            GameHost.ToMainMenu();
-            GameHost.Press(Keys.Enter);
+            GameHost.MainMenu(0);
             GameHost.Until(() => GameHost.Top is Overworld && GameHost.Top.TransitionPosition == 0 && !Global.gameState.menubg.SlideActive());
             GameHost.Until(() =>
             {
@@ -30,44 +29,23 @@ namespace GameTests
             GameHost.Until(() => GameHost.Top is Engine);
         }
 
-        /// <summary>From a level: pause, Quit to the overworld, back to the main menu.</summary>
-        internal static void QuitToMainMenu()
-        {
-            // Escape first closes a popup the walk may have opened.
-            GameHost.Until(() =>
-            {
-                if (GameHost.Top is Pause) return GameHost.Top.TransitionPosition == 0;
-                GameHost.Press(Keys.Escape);
-                return false;
-            });
-            for (int i = 0; i < 4; i++) GameHost.Press(Keys.Down);
-            GameHost.Press(Keys.Enter);
-            // The overworld comes back with the zone's list open: back closes it, then leaves.
-            GameHost.Until(() =>
-            {
-                if (GameHost.Top is NewMainMenu) return GameHost.Top.TransitionPosition == 0;
-                if (GameHost.Top.TransitionPosition == 0 && !GameHost.Top.IsExiting) GameHost.Press(Keys.Escape);
-                return false;
-            });
-        }
-
         [Fact]
         public void EachShippedLevelLoadsAndPlays()
         {
             GameHost.ToMainMenu();
-            Assert.Equal(2, ZoneManager.officialCount);
+            Assert.Equal(3, ZoneManager.officialCount);
             for (int n = 0; n < ZoneManager.officialCount; n++)
             {
                 ZoneManager.progression[n].loadUnlock();
                 ZoneManager.forceMenuUpdate = true;
                 int zone = ZoneManager.map.FindIndex(z => z.startIndex <= n && n <= z.endIndex);
                 PlayFromOverworld(zone, n - ZoneManager.map[zone].startIndex + 1);
-                Assert.Equal(new[] { 40, 48 }[n], Global.gameState.level.currentMap.width);
+                Assert.Equal(new[] { 40, 48, 24 }[n], Global.gameState.level.currentMap.width);
                 GameHost.Hold(Keys.Right);
                 GameHost.Frames(180);
                 GameHost.Release(Keys.Right);
                 Assert.Equal("", GameHost.Errors);
-                QuitToMainMenu();
+                GameHost.ToMainMenu();
             }
         }
     }

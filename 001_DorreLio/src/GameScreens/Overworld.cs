@@ -982,7 +982,7 @@ namespace DorreLio.GameScreens
                 Global.gameProperties.screenManager.AddScreen(new Engine(false), ControllingPlayer);
                 //Unlock current map
                 if (!Global.gameState.level.isCustomLevel)
-                    ZoneManager.progression[PlayLevelData.levelSelection].unlock();
+                    ZoneManager.progression[currentZone.startIndex + PlayLevelData.levelSelection].unlock();
                 Global.gameState.level.setLevel(PlayLevelData.levelSelection);
 
                 MusicManager.PlayMusic(MapManager.music);

@@ -1,0 +1,86 @@
+using System;
+using System.Linq;
+using DorreLio;
+using DorreLio.GameScreens;
+using Microsoft.Xna.Framework.Input;
+using Talmevik;
+using Xunit;
+
+namespace GameTests
+{
+    [Collection("game")]
+    public class MenuTests
+    {
+        [Fact]
+        public void OptionsAndControlsAreKeptInTheProfile()
+        {
+            Controls controls = Global.gameState.controlManager;
+            GameHost.MainMenu(1);
+            GameHost.Until(() => GameHost.Top is Options && GameHost.Top.TransitionPosition == 0);
+            for (int i = 0; i < 3; i++) GameHost.Press(Keys.Left);
+            Assert.Equal(0.7f, MusicManager.SoundVolume, 2);
+            GameHost.Press(Keys.Down);
+            GameHost.Press(Keys.Down);
+            GameHost.Press(Keys.Enter);
+            Assert.False(Profile.RumbleEnabled);
+
+            // Controls: pick Jump, then press the new key.
+            for (int i = 0; i < 4; i++) GameHost.Press(Keys.Down);
+            GameHost.Press(Keys.Enter);
+            GameHost.Until(() => GameHost.Top is ControlRemapper && GameHost.Top.TransitionPosition == 0);
+            GameHost.Press(Keys.Enter);
+            GameHost.Frames(5);
+            GameHost.Press(Keys.J);
+            string jump = controls.controlsPC["jump"].descriptor();
+            Assert.StartsWith("1;" + (int)Keys.J + ";", jump);
+            GameHost.ToMainMenu();
+
+            // The next start reads them back.
+            MusicManager.SoundVolume = 1;
+            Profile.RumbleEnabled = true;
+            controls.setDefaultControls();
+            new Profile();
+            Assert.Equal(0.7f, MusicManager.SoundVolume, 2);
+            Assert.False(Profile.RumbleEnabled);
+            Assert.Equal(jump, controls.controlsPC["jump"].descriptor());
+
+            controls.setDefaultControls();
+            MusicManager.SoundVolume = 1;
+            Profile.RumbleEnabled = true;
+            Global.gameProperties.currentProfile.saveProfile();
+        }
+
+        [Fact]
+        public void AchievementsShowTheirNames()
+        {
+            GameHost.MainMenu(3);
+            GameHost.Until(() => GameHost.Top is AchievementScreen);
+            Assert.Equal("Spelunker", AchievementManager.achievements[(int)AchievementManager.AchievementId.COMPLETE_LOWER].name);
+            AchievementManager.Unlock(AchievementManager.AchievementId.KILL_1);
+            Assert.True(AchievementManager.achievements[(int)AchievementManager.AchievementId.KILL_1].unlocked);
+            GameHost.ToMainMenu();
+        }
+
+        [Fact]
+        public void AlbumShowsFoundPhotosAndTheirCaptions()
+        {
+            GameHost.ToMainMenu();
+            Global.gameProperties.photoAlbum.findPhoto(1);
+            Assert.Contains("see you at the summit", Global.gameProperties.photoAlbum.getText(1));
+            GameHost.MainMenu(2);
+            GameHost.Until(() => GameHost.Top is NewAlbum && GameHost.Top.TransitionPosition == 0);
+            GameHost.Press(Keys.Right);
+            GameHost.Frames(30);
+            Assert.Equal("", GameHost.Errors);
+            GameHost.ToMainMenu();
+        }
+
+        [Fact]
+        public void CreditsRunBackToTheMainMenu()
+        {
+            GameHost.MainMenu(4);
+            GameHost.Until(() => GameHost.Top is NewCredits);
+            GameHost.ToMainMenu();
+        }
+    }
+}
