@@ -27,6 +27,9 @@ namespace GameTests
             if (Game != null) return;
             string cloud = Steamworks.SteamRemoteStorage.Folder;
             if (Directory.Exists(cloud)) Directory.Delete(cloud, true);
+            // A custom level, as a player drops one (or the editor saves one) into Levels/Custom.
+            Directory.CreateDirectory(Path.Combine("Levels", "Custom"));
+            File.Copy(Path.Combine("Levels", "level3.cmb"), Path.Combine("Levels", "Custom", "mine.cmb"), true);
             Game = new Game1();
             Game.RunOneFrame();
             BootScreens = Global.gameProperties.screenManager.GetScreens().Select(s => s.GetType().Name).ToArray();

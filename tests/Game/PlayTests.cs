@@ -153,6 +153,64 @@ namespace GameTests
         }
 
         [Fact]
+        public void PauseMenuResumesResetsAndOpensOptionsAndAchievements()
+        {
+            Play(0);
+            Vector2 start = Player.position;
+            Place(24, 11);
+            GameHost.Press(Keys.Escape);
+            GameHost.Until(() => GameHost.Top is Pause && GameHost.Top.TransitionPosition == 0);
+            GameHost.Press(Keys.Enter);
+            GameHost.Until(() => GameHost.Top is Engine);
+
+            GameHost.Press(Keys.Escape);
+            GameHost.Until(() => GameHost.Top is Pause && GameHost.Top.TransitionPosition == 0);
+            GameHost.Press(Keys.Down);
+            GameHost.Press(Keys.Enter);
+            GameHost.Until(() => GameHost.Top is Engine);
+            Assert.Equal(start.X, Player.position.X);
+
+            foreach (var screen in new[] { (2, typeof(Options)), (3, typeof(AchievementScreen)) })
+            {
+                GameHost.Until(() =>
+                {
+                    if (GameHost.Top is Pause) return GameHost.Top.TransitionPosition == 0;
+                    if (GameHost.Top.TransitionPosition == 0) GameHost.Press(Keys.Escape);
+                    return false;
+                });
+                for (int i = 0; i < 4; i++) GameHost.Press(Keys.Up);
+                for (int i = 0; i < screen.Item1; i++) GameHost.Press(Keys.Down);
+                GameHost.Press(Keys.Enter);
+                GameHost.Until(() => GameHost.Top.GetType() == screen.Item2, 120);
+            }
+            GameHost.ToMainMenu();
+        }
+
+        [Fact]
+        public void CustomLevelIsListedAndPlays()
+        {
+            GameHost.MainMenu(0);
+            GameHost.Until(() => GameHost.Top is Overworld && GameHost.Top.TransitionPosition == 0 && !Global.gameState.menubg.SlideActive());
+            int completed = ZoneManager.customLevelsCompleted;
+            GameHost.Press(Keys.Tab);
+            GameHost.Until(() => Overworld.mode == 1 && !Global.gameState.menubg.SlideActive());
+            GameHost.Press(Keys.Enter);
+            GameHost.Frames(60);
+            GameHost.Press(Keys.Down);
+            GameHost.Press(Keys.Enter);
+            GameHost.Until(() => GameHost.Top is Engine);
+            Assert.True(Level.isCustomLevel);
+            Assert.Equal(24, Level.currentMap.width);
+
+            GameHost.Until(() => !Global.gameState.level_loading && Global.gameState.screenFader.done());
+            Player.position.X = Level.currentMap.playerEnd.X - Player.Width / 2;
+            Player.position.Y = Level.currentMap.playerEnd.Y - Player.Height;
+            GameHost.Until(() => GameHost.Top is Overworld, 900);
+            Assert.Equal(completed + 1, ZoneManager.customLevelsCompleted);
+            GameHost.ToMainMenu();
+        }
+
+        [Fact]
         public void FinishingTheLastLevelRollsTheCredits()
         {
             Play(2);
