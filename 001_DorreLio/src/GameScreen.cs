@@ -25,19 +25,11 @@ namespace DorreLio
         public ScreenManager ScreenManager { get; set; }
         public PlayerIndex? ControllingPlayer { get; set; }
 
-        bool otherScreenHasFocus;
-        public bool IsActive
-        {
-            get { return !otherScreenHasFocus && (ScreenState == ScreenState.TransitionOn || ScreenState == ScreenState.Active); }
-        }
-
         public virtual void LoadContent() { }
         public virtual void UnloadContent() { }
 
         public virtual void Update(MyGameTime gameTime, bool otherScreenHasFocus, bool coveredByOtherScreen)
         {
-            this.otherScreenHasFocus = otherScreenHasFocus;
-
             if (IsExiting)
             {
                 ScreenState = ScreenState.TransitionOff;

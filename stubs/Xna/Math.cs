@@ -15,7 +15,6 @@ namespace Microsoft.Xna.Framework
         public static Vector2 operator -(Vector2 a, Vector2 b) { return new Vector2(a.X - b.X, a.Y - b.Y); }
         public static Vector2 operator -(Vector2 a) { return new Vector2(-a.X, -a.Y); }
         public static Vector2 operator *(Vector2 a, float f) { return new Vector2(a.X * f, a.Y * f); }
-        public static Vector2 operator *(Vector2 a, Vector2 b) { return new Vector2(a.X * b.X, a.Y * b.Y); }
         public static Vector2 operator /(Vector2 a, float f) { return new Vector2(a.X / f, a.Y / f); }
         public static bool operator ==(Vector2 a, Vector2 b) { return a.X == b.X && a.Y == b.Y; }
         public static bool operator !=(Vector2 a, Vector2 b) { return !(a == b); }
@@ -53,7 +52,6 @@ namespace Microsoft.Xna.Framework
     {
         public int X, Y, Width, Height;
         public Rectangle(int x, int y, int width, int height) { X = x; Y = y; Width = width; Height = height; }
-        public static Rectangle Empty { get { return new Rectangle(); } }
         public int Left { get { return X; } }
         public int Right { get { return X + Width; } }
         public int Top { get { return Y; } }
@@ -64,14 +62,10 @@ namespace Microsoft.Xna.Framework
         public bool Intersects(Rectangle r) { return r.Left < Right && Left < r.Right && r.Top < Bottom && Top < r.Bottom; }
         public static Rectangle Intersect(Rectangle a, Rectangle b)
         {
-            if (!a.Intersects(b)) return Empty;
+            if (!a.Intersects(b)) return new Rectangle();
             int x = Math.Max(a.X, b.X), y = Math.Max(a.Y, b.Y);
             return new Rectangle(x, y, Math.Min(a.Right, b.Right) - x, Math.Min(a.Bottom, b.Bottom) - y);
         }
-        public static bool operator ==(Rectangle a, Rectangle b) { return a.X == b.X && a.Y == b.Y && a.Width == b.Width && a.Height == b.Height; }
-        public static bool operator !=(Rectangle a, Rectangle b) { return !(a == b); }
-        public override bool Equals(object obj) { return obj is Rectangle && (Rectangle)obj == this; }
-        public override int GetHashCode() { return X ^ (Y << 8) ^ (Width << 16) ^ (Height << 24); }
         public override string ToString() { return "{X:" + X + " Y:" + Y + " Width:" + Width + " Height:" + Height + "}"; }
     }
 
