@@ -14,6 +14,14 @@ namespace GameTests
         {
             GameHost.MainMenu(0);
             GameHost.Until(() => GameHost.Top is Overworld && GameHost.Top.TransitionPosition == 0 && !Global.gameState.menubg.SlideActive());
+            // Tab leaves the custom levels' list if an earlier visit left it open.
+            GameHost.Until(() =>
+            {
+                if (Global.gameState.menubg.SlideActive()) return false;
+                if (Overworld.mode == 0) return true;
+                GameHost.Press(Keys.Tab);
+                return false;
+            }, 300);
             GameHost.Until(() =>
             {
                 if (Global.gameState.menubg.PlayerMoving) return false;
