@@ -55,13 +55,21 @@ namespace Editor
             };
             offsetX.ValueChanged += Changed;
             offsetY.ValueChanged += Changed;
-            FormClosed += (s, e) =>
-            {
-                ThemeManager.background.SetLayers(Global.gameProperties.map.background);
-                ThemeManager.background.SetOffset(Global.gameProperties.map.backgroundOffset);
-            };
+            ((Button)AcceptButton).Click += (s, e) => Close();
+            ((Button)CancelButton).Click += (s, e) => Close();
             ShowLayers();
             Constructed = true;
+        }
+
+        /// <summary>
+        /// After the FormClosed handlers (MainForm.EndBackgroundEdit keeps OK's changes and clears
+        /// bgform), the map view shows the map's own layers and offset again.
+        /// </summary>
+        protected override void OnFormClosed(FormClosedEventArgs e)
+        {
+            base.OnFormClosed(e);
+            ThemeManager.background.SetLayers(Global.gameProperties.map.background);
+            ThemeManager.background.SetOffset(Global.gameProperties.map.backgroundOffset);
         }
 
         void ShowLayers()

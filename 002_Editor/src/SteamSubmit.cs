@@ -36,7 +36,8 @@ namespace Editor
                     if (displayName.Text == "") displayName.Text = Path.GetFileName(dialog.SelectedPath);
                 }
             };
-            ((Button)AcceptButton).Click += (s, e) => Submit(folder.Text, displayName.Text);
+            ((Button)AcceptButton).Click += (s, e) => { Submit(folder.Text, displayName.Text); Close(); };
+            ((Button)CancelButton).Click += (s, e) => Close();
         }
 
         /// <summary>

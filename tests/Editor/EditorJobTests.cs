@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using Editor;
 using MapLoader;
@@ -163,16 +164,35 @@ namespace EditorTests
             themer.Close();
             Assert.Equal("the graveyard", map.theme);
 
-            var editor = new BackgroundEditor();
-            MainForm.instance.bgform = editor;
-            editor.Show();
+            // Edit > Background: Cancel keeps the map's own layers and offset, OK takes the edited ones.
+            List<BackgroundImporter.StripInstance> layers = map.background;
+            Vector2 offset = map.backgroundOffset;
+            map.unsavedChanges = false;
+            EditBackground("Cancel");
+            Assert.Same(layers, map.background);
+            Assert.Same(layers, ThemeManager.background.layers);
+            Assert.Equal(offset, map.backgroundOffset);
+            Assert.Equal(offset, ThemeManager.background.offset);
+            Assert.False(map.unsavedChanges);
+
+            EditBackground("OK");
+            Assert.Equal(new Vector2(128, 0), map.backgroundOffset);
+            Assert.Equal(layers.Count + 1, map.background.Count);
+            Assert.Same(map.background, ThemeManager.background.layers);
+            Assert.True(map.unsavedChanges);
+        }
+
+        /// <summary>Opens the background window from the Edit menu, changes it, and closes it with the button.</summary>
+        static void EditBackground(string button)
+        {
+            var menu = (ToolStripMenuItem)typeof(MainForm).GetField("backgroundToolStripMenuItem", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(MainForm.instance);
+            menu.PerformClick();
+            BackgroundEditor editor = MainForm.instance.bgform;
             Find<NumericUpDown>(editor).Value = 128;
             Find<Button>(editor, "Add").PerformClick();
-            Assert.Equal(new Vector2(128, 0), map.backgroundOffset);
-            Assert.Equal(map.background, editor.Layers);
-            Assert.Equal(2, map.background.Count);
-            editor.Close();
-            MainForm.instance.bgform = null;
+            Find<Button>(editor, button).PerformClick();
+            Assert.True(editor.IsDisposed);
+            Assert.Null(MainForm.instance.bgform);
         }
 
         static T Find<T>(Control parent, string text = null) where T : Control
