@@ -29,11 +29,11 @@ namespace Steamworks
         private readonly APIDispatchDelegate handler;
         private SteamAPICall_t call;
         private CallResult(APIDispatchDelegate handler) { this.handler = handler; }
-        public static CallResult<T> Create(APIDispatchDelegate handler = null) { return new CallResult<T>(handler); }
+        public static CallResult<T> Create(APIDispatchDelegate handler) { return new CallResult<T>(handler); }
         public void Set(SteamAPICall_t hAPICall) { call = hAPICall; }
     }
 
-    public struct SteamAPICall_t { public ulong m_SteamAPICall; }
+    public struct SteamAPICall_t { }
 
     public struct PublishedFileId_t
     {
@@ -43,25 +43,24 @@ namespace Steamworks
 
     public struct AppId_t
     {
-        public uint m_AppId;
-        public AppId_t(uint value) { m_AppId = value; }
+        public AppId_t(uint value) { }
     }
 
-    public enum EResult { k_EResultOK = 1, k_EResultFail = 2, k_EResultInvalidParam = 8 }
+    public enum EResult { k_EResultInvalidParam = 8 }
 
     public enum EWorkshopFileType { k_EWorkshopFileTypeCommunity = 0 }
 
     public enum EWorkshopFileAction { k_EWorkshopFileActionPlayed = 0, k_EWorkshopFileActionCompleted = 1 }
 
-    public struct UserStatsReceived_t { public ulong m_nGameID; public EResult m_eResult; }
-    public struct UserStatsStored_t { public ulong m_nGameID; public EResult m_eResult; }
+    public struct UserStatsReceived_t { }
+    public struct UserStatsStored_t { public EResult m_eResult; }
     public struct GameOverlayActivated_t { public byte m_bActive; }
-    public struct RemoteStoragePublishedFileSubscribed_t { public PublishedFileId_t m_nPublishedFileId; }
-    public struct RemoteStoragePublishedFileUnsubscribed_t { public PublishedFileId_t m_nPublishedFileId; }
-    public struct ItemInstalled_t { public PublishedFileId_t m_nPublishedFileId; }
-    public struct RemoteStorageSetUserPublishedFileActionResult_t { public EResult m_eResult; public PublishedFileId_t m_nPublishedFileId; }
+    public struct RemoteStoragePublishedFileSubscribed_t { }
+    public struct RemoteStoragePublishedFileUnsubscribed_t { }
+    public struct ItemInstalled_t { }
+    public struct RemoteStorageSetUserPublishedFileActionResult_t { }
     public struct CreateItemResult_t { public EResult m_eResult; public PublishedFileId_t m_nPublishedFileId; }
-    public struct LeaderboardFindResult_t { public ulong m_hSteamLeaderboard; public byte m_bLeaderboardFound; }
+    public struct LeaderboardFindResult_t { }
 
     public static class SteamUGC
     {

@@ -33,9 +33,17 @@ namespace Steamworks
             return true;
         }
 
-        public static bool SetAchievement(string pchName) { return achieved.Add(pchName) || true; }
+        public static bool SetAchievement(string pchName)
+        {
+            achieved.Add(pchName);
+            return true;
+        }
 
-        public static bool ClearAchievement(string pchName) { return achieved.Remove(pchName) || true; }
+        public static bool ClearAchievement(string pchName)
+        {
+            achieved.Remove(pchName);
+            return true;
+        }
 
         public static int GetAchievementIcon(string pchName) { return 0; }
 

@@ -4,18 +4,13 @@ using System;
 
 namespace Microsoft.Xna.Framework.Graphics
 {
-    public enum GraphicsProfile { Reach, HiDef }
+    public enum GraphicsProfile { Reach }
     public enum SurfaceFormat { Color }
-    public enum DepthFormat { None, Depth24 }
-    public enum PresentInterval { Default, One, Immediate }
+    public enum DepthFormat { Depth24 }
+    public enum PresentInterval { Immediate }
     public enum SpriteEffects { None = 0, FlipHorizontally = 1, FlipVertically = 2 }
-    public enum SpriteSortMode { Deferred, Immediate, Texture, BackToFront, FrontToBack }
 
     public class BlendState { public static readonly BlendState NonPremultiplied = new BlendState(); }
-    public class SamplerState { }
-    public class DepthStencilState { }
-    public class RasterizerState { }
-    public class Effect { }
 
     public class GraphicsAdapter
     {
@@ -35,8 +30,6 @@ namespace Microsoft.Xna.Framework.Graphics
 
     public struct Viewport
     {
-        public int X { get; set; }
-        public int Y { get; set; }
         public int Width { get; set; }
         public int Height { get; set; }
     }
@@ -100,8 +93,7 @@ namespace Microsoft.Xna.Framework.Graphics
     {
         public SpriteBatch(GraphicsDevice graphicsDevice) { GraphicsDevice = graphicsDevice; }
 
-        public void Begin(SpriteSortMode sortMode = SpriteSortMode.Deferred, BlendState blendState = null, SamplerState samplerState = null,
-            DepthStencilState depthStencilState = null, RasterizerState rasterizerState = null, Effect effect = null, Matrix? transformMatrix = null) { }
+        public void Begin(BlendState blendState = null, Matrix? transformMatrix = null) { }
         public void Draw(Texture2D texture, Rectangle destinationRectangle, Color color) { }
         public void Draw(Texture2D texture, Rectangle destinationRectangle, Rectangle? sourceRectangle, Color color) { }
         public void Draw(Texture2D texture, Rectangle destinationRectangle, Rectangle? sourceRectangle, Color color, float rotation, Vector2 origin, SpriteEffects effects, float layerDepth) { }

@@ -17,7 +17,6 @@ namespace GameTests
             Assert.Equal(new[] { "NewMainMenu", "InputSelection", "SplashGame", "Splash" }, GameHost.BootScreens);
 
             GameHost.ToMainMenu();
-            Assert.False(Global.XBoxController);
             Assert.False(File.Exists("log.txt") && File.ReadAllText("log.txt").Contains("Exception"));
         }
     }

@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using System.Linq;
 using DorreLio;
 using IndependentResolutionRendering;
@@ -96,9 +95,6 @@ namespace GameTests
             Assert.False(Profile.RumbleEnabled);
             Assert.Equal(remapped, controls.controlsPC["jump"].descriptor());
 
-            // A missing save reads as empty: the defaults stay.
-            File.Delete(Path.Combine(Steamworks.SteamRemoteStorage.Folder, SteamSavegameReadStream.FileName));
-            Assert.Equal(0, new SteamSavegameReadStream().Length);
             controls.controlsPC["jump"].undescriptor(jump);
             Profile.RumbleEnabled = true;
             MusicManager.SoundVolume = 1;

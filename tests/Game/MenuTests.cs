@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Reflection;
 using DorreLio;
 using DorreLio.GameScreens;
 using Microsoft.Xna.Framework.Input;
@@ -53,11 +54,21 @@ namespace GameTests
         [Fact]
         public void AchievementsShowTheirNames()
         {
+            // The level's photo is one of two: finding it in a new album unlocks "Scrapbooker" (25%).
+            AchievementManager.Achievement polaroid = AchievementManager.achievements[(int)AchievementManager.AchievementId.POLAROID_25];
+            polaroid.unlocked = false;
+            Global.gameProperties.photoAlbum = new PhotoAlbum();
+            PlayTests.Play(0);
+            PlayTests.Place(8, 11);
+            GameHost.Until(() => GameHost.Top is Popup, 60);
+
             GameHost.MainMenu(3);
-            GameHost.Until(() => GameHost.Top is AchievementScreen);
-            Assert.Equal("Spelunker", AchievementManager.achievements[(int)AchievementManager.AchievementId.COMPLETE_LOWER].name);
-            AchievementManager.Unlock(AchievementManager.AchievementId.KILL_1);
-            Assert.True(AchievementManager.achievements[(int)AchievementManager.AchievementId.KILL_1].unlocked);
+            GameHost.Until(() => GameHost.Top is AchievementScreen && GameHost.Top.TransitionPosition == 0);
+            for (int i = 0; i < 4; i++) GameHost.Press(Keys.Right);
+            int page = (int)typeof(AchievementScreen).GetField("pagenum", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(GameHost.Top);
+            Assert.Contains(AchievementManager.AchievementId.POLAROID_25, AchievementManager.pages[page]);
+            Assert.True(polaroid.unlocked);
+            Assert.Equal("Scrapbooker", polaroid.name);
             GameHost.ToMainMenu();
         }
 

@@ -16,7 +16,7 @@ namespace GameTests
         static Level Level { get { return Global.gameState.level; } }
 
         /// <summary>Plays official level n (0-based) alone and waits until the player can move.</summary>
-        static void Play(int n)
+        internal static void Play(int n)
         {
             GameHost.ToMainMenu();
             ZoneManager.progression[n].loadUnlock();
@@ -27,8 +27,27 @@ namespace GameTests
             GameHost.Frames(30);
         }
 
+        /// <summary>Deletes the saved profile, so that only a save made after this is read back.</summary>
+        static void DeleteSave()
+        {
+            File.Delete(Path.Combine(Steamworks.SteamRemoteStorage.Folder, SteamSavegameReadStream.FileName));
+        }
+
+        static void SetUnlocked(ZoneLevel level, bool unlocked)
+        {
+            typeof(ZoneLevel).GetProperty("unlocked").SetValue(level, unlocked);
+        }
+
+        /// <summary>Reads the save back as the game does at start: a new album, locked levels, then the profile.</summary>
+        static void LoadSave()
+        {
+            Global.gameProperties.photoAlbum = new PhotoAlbum();
+            ZoneManager.progression.ForEach(level => SetUnlocked(level, false));
+            new Profile();
+        }
+
         /// <summary>Puts the player's feet on the floor of a map cell.</summary>
-        static void Place(int x, int y)
+        internal static void Place(int x, int y)
         {
             Player.position = new Vector2(x * 64, (y + 1) * 64 - Player.Height);
             Player.velocity = Vector2.Zero;
@@ -108,10 +127,11 @@ namespace GameTests
         public void PhotoPopupGoesIntoTheAlbumAndIsSaved()
         {
             Play(0);
+            DeleteSave();
             Place(8, 11);
             GameHost.Until(() => GameHost.Top is Popup, 60);
+            LoadSave();
             Assert.True(Global.gameProperties.photoAlbum.HasPhoto(0));
-            Assert.True(Steamworks.SteamRemoteStorage.FileExists(SteamSavegameReadStream.FileName));
             GameHost.ToMainMenu();
         }
 
@@ -141,6 +161,8 @@ namespace GameTests
         public void ReachingTheExitUnlocksTheNextLevelAndSaves()
         {
             Play(0);
+            DeleteSave();
+            SetUnlocked(ZoneManager.progression[1], false);
             Place(36, 11);
             Player.position.X = Level.currentMap.playerEnd.X - Player.Width / 2;
             GameHost.Until(() => Global.gameState.game_win, 60, () => Player.getBounds() + " exit " + Level.currentMap.playerEnd);
@@ -150,6 +172,8 @@ namespace GameTests
             Assert.True(ZoneManager.progression[1].unlocked);
             Assert.NotEqual(ZoneLevel.MedalType.NONE, ZoneManager.progression[0].flashMedal);
             GameHost.ToMainMenu();
+            LoadSave();
+            Assert.True(ZoneManager.progression[1].unlocked);
         }
 
         [Fact]
