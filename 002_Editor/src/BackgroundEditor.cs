@@ -68,8 +68,7 @@ namespace Editor
         protected override void OnFormClosed(FormClosedEventArgs e)
         {
             base.OnFormClosed(e);
-            ThemeManager.background.SetLayers(Global.gameProperties.map.background);
-            ThemeManager.background.SetOffset(Global.gameProperties.map.backgroundOffset);
+            MainForm.instance.InvalidateGame(this, e);
         }
 
         void ShowLayers()

@@ -33,16 +33,16 @@ namespace GameTests
             File.Delete(Path.Combine(Steamworks.SteamRemoteStorage.Folder, SteamSavegameReadStream.FileName));
         }
 
-        static void SetUnlocked(ZoneLevel level, bool unlocked)
+        static void Lock(ZoneLevel level)
         {
-            typeof(ZoneLevel).GetProperty("unlocked").SetValue(level, unlocked);
+            typeof(ZoneLevel).GetProperty("unlocked").SetValue(level, false);
         }
 
         /// <summary>Reads the save back as the game does at start: a new album, locked levels, then the profile.</summary>
         static void LoadSave()
         {
             Global.gameProperties.photoAlbum = new PhotoAlbum();
-            ZoneManager.progression.ForEach(level => SetUnlocked(level, false));
+            ZoneManager.progression.ForEach(Lock);
             new Profile();
         }
 
@@ -162,7 +162,7 @@ namespace GameTests
         {
             Play(0);
             DeleteSave();
-            SetUnlocked(ZoneManager.progression[1], false);
+            Lock(ZoneManager.progression[1]);
             Place(36, 11);
             Player.position.X = Level.currentMap.playerEnd.X - Player.Width / 2;
             GameHost.Until(() => Global.gameState.game_win, 60, () => Player.getBounds() + " exit " + Level.currentMap.playerEnd);
