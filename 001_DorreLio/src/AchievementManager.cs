@@ -356,8 +356,8 @@ namespace DorreLio
         }
 
         /// <summary>
-        /// Only moves the reader past the saved data; the values are read and thrown away, so
-        /// nothing from the file is applied.
+        /// Applies the saved unlocks and counters, so unlocks kept while Steam was unavailable
+        /// are not lost.
         /// </summary>
         public static void Read(BinaryReader read, int version)
         {
@@ -367,18 +367,19 @@ namespace DorreLio
             // extra entries left in the stream are not skipped.
             for (int b = 0; b < Math.Min(count, achievements.Count); ++b)
             {
-                // Files before version 8 had no START_GAME entry at index 4; extra counts this,
-                // but nothing uses it.
+                // Files before version 8 had no START_GAME entry at index 4, so their later entries
+                // are one place further on.
                 if (version < 8 && b == 4)
                 {
                     extra++;
                 }
-                read.ReadBoolean();
+                if (read.ReadBoolean() && b + extra < achievements.Count)
+                    achievements[b + extra].unlocked = true;
             }
             count = read.ReadInt32();
             for (int b = 0; b < Math.Min(count, AchievementManager.achievementCounters.Count); ++b)
             {
-                read.ReadInt32();
+                AchievementManager.achievementCounters[b] = read.ReadInt32();
             }
         }
 

@@ -28,9 +28,8 @@ namespace DorreLio
         {
             get
             {
-                // Maps the point (Width, Height) back into world space; Width and Height are
-                // already divided by the zoom.
-                return Vector2.Transform(new Vector2(Width, Height), inverseTransformation).X;
+                // Maps the screen's bottom-right corner back into world space.
+                return Vector2.Transform(new Vector2(Global.gameProperties.VIRTUALWIDTH, Global.gameProperties.VIRTUALHEIGHT), inverseTransformation).X;
             }
 
         }
@@ -48,7 +47,7 @@ namespace DorreLio
         {
             get
             {
-                return Vector2.Transform(new Vector2(Width, Height), inverseTransformation).Y;
+                return Vector2.Transform(new Vector2(Global.gameProperties.VIRTUALWIDTH, Global.gameProperties.VIRTUALHEIGHT), inverseTransformation).Y;
             }
         }
         const float differenceThreshold = .001f;
@@ -486,11 +485,12 @@ namespace DorreLio
         public void loadCheckpoint(Checkpoint checkpoint)
         {
             // reset runs first because it sets the position from the player start; the checkpoint
-            // position then replaces it.
+            // position then replaces it, and a static axis is pinned again.
             reset();
             Vector2 position = checkpoint.getPosition();
             cameraPosition.X = position.X;
             cameraPosition.Y = position.Y;
+            checkBounds();
         }
 
         public void switchToOverworld()

@@ -72,6 +72,7 @@ namespace DorreLio
             sprites = Global.gameProperties.content.Load<Sprites.SpriteSheet>("lover_frames");
 
             sprites.LoadContent(Global.gameProperties.content);
+            sprite = new Sprites.Sprite(sprites);
             currentWaypoint = 0; position = Global.gameState.level.currentMap.aiWaypoints[currentWaypoint] + new Vector2(170, 0); triggered = false; jumpOn = false;
             jumpTarget = new Vector2(-1); farTarget = new Vector2(-1); jumped = false; ended = false; playerHasFlashed = false; cutscened = false; won = false; endX = 0f;
         }

@@ -109,10 +109,10 @@ namespace DorreLio
             if (!this.alive)
                 return;
 
+            this.drawingOffset = new Vector2(width / 2, height / 2);
             // Applies the position and velocity change of a finished climb animation before
             // collision is tested at the new place.
             postAnimation();
-            this.drawingOffset = new Vector2(width / 2, height / 2);
             this.previousPosition = this.position;
             this.collision = Global.gameState.level.fixEnemyCollision(this);
             disembark();
@@ -214,9 +214,9 @@ namespace DorreLio
                 }
             }
 
-            // Applied after the platform branch, so a falling crawler that is also stuck moves by
-            // its own velocity twice in the frame.
-            if (this.falling)
+            // Applied after the platform branch, so a falling crawler that is stuck to a platform
+            // also moves by its own velocity.
+            if (this.falling && this.stuckToRectangle)
             {
                 this.position.Y += (int)(this.velocity.Y) * (float)gameTime.ElapsedGameTime.TotalSeconds;
             }
@@ -436,7 +436,7 @@ namespace DorreLio
             {
                 this.velocity.X = 100;
                 this.velocity.Y = 0;
-
+                this.flipped = false;
             }
             else
             {
@@ -514,9 +514,8 @@ namespace DorreLio
                 addTurnRight();
                 return;
             }
-            // This clears turnUpCounter, not turnRightCounter, so a broken run of right-surface
-            // contacts keeps its count.
-            turnUpCounter = 0;
+            // A broken run of right-surface contacts starts its count again.
+            turnRightCounter = 0;
         }
 
         void checkLeftSurface()
@@ -531,7 +530,7 @@ namespace DorreLio
                 addTurnLeft();
                 return;
             }
-            turnUpCounter = 0;
+            turnLeftCounter = 0;
         }
 
         void addTurnRight()

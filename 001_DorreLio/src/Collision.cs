@@ -302,6 +302,10 @@ namespace DorreLio
                         if (!enemy.isFalling() || !((staticR.Left - dynamicR.Width - 1) > enemy.position.X))
                         {
                             nextPosition.X = staticR.Left - dynamicR.Width - 1;
+                            // Undoes the forward shift of the box, so the enemy's body ends just
+                            // left of the block.
+                            if (enemy.getVelocity().X > 0)
+                                nextPosition.X = nextPosition.X - hurtBoxPadding;
                         }
                     }
                     // if enemey is right of staticR and not falling
@@ -362,6 +366,10 @@ namespace DorreLio
                         if (!enemy.isFalling() || !((staticR.Left - dynamicR.Width - 1) > enemy.position.X))
                         {
                             nextPosition.X = staticR.Left - dynamicR.Width - 1;
+                            // Undoes the forward shift of the box, so the enemy's body ends just
+                            // left of the block.
+                            if (enemy.getVelocity().X > 0)
+                                nextPosition.X = nextPosition.X - hurtBoxPadding;
                         }
                     }
                     // if enemy is right of staticR and not falling

@@ -62,10 +62,9 @@ namespace DorreLio
                 // angle; each quadrant spans 45 degrees either side of an axis.
                 if (b == Buttons.LeftThumbstickDown || b == Buttons.LeftThumbstickLeft || b == Buttons.LeftThumbstickRight || b == Buttons.LeftThumbstickUp)
                 {
-                    // Inside the dead zone the whole check returns false at once, so any later
-                    // key-free binding in the list (another button or a mouse button) is not
+                    // Inside the dead zone this entry is skipped and the later bindings are still
                     // tested.
-                    if (pstate.ThumbSticks.Left.LengthSquared() < 0.09f) return false;
+                    if (pstate.ThumbSticks.Left.LengthSquared() < 0.09f) continue;
                     // Atan only covers -90..90 degrees, so the sign of X picks the side; at X of 0
                     // the division gives an infinite ratio and an angle of plus or minus 90, which
                     // still lands in Up or Down.
@@ -90,7 +89,7 @@ namespace DorreLio
                 if (b == Buttons.RightThumbstickDown || b == Buttons.RightThumbstickLeft || b == Buttons.RightThumbstickRight || b == Buttons.RightThumbstickUp)
                 {
                     // Same dead zone and angle split as the left stick.
-                    if (pstate.ThumbSticks.Right.LengthSquared() < 0.09f) return false;
+                    if (pstate.ThumbSticks.Right.LengthSquared() < 0.09f) continue;
                     double angle = Math.Atan(pstate.ThumbSticks.Right.Y / pstate.ThumbSticks.Right.X);
                     if (pstate.ThumbSticks.Right.X < 0)
                     {

@@ -20,7 +20,7 @@ namespace DorreLio
         public CursorSpot(Vector2 position)
         {
             this.position = position;
-            hasValue = true;
+            hasValue = false;
             locked = false;
             size = Vector2.Zero;
         }
@@ -30,6 +30,7 @@ namespace DorreLio
         /// </summary>
         public CursorSpot(Vector2 position, int max, int min, bool wrap) : this(position)
         {
+            hasValue = true;
             value = max;
             valueMax = max;
             valueMin = min;

@@ -105,10 +105,10 @@ namespace DorreLio
                 0, 
                 cursor.Width / 2, 
                 cursor.Height);
-            // Right half starts one pixel past the middle, so the two halves are cut from separate
-            // columns of the cursor texture.
+            // Right half is the last Width / 2 columns, so an odd middle column belongs to neither
+            // half.
             cursorRight = new Rectangle(
-                cursor.Width / 2 + 1, 
+                cursor.Width - cursor.Width / 2, 
                 0, 
                 cursor.Width / 2, 
                 cursor.Height);

@@ -99,8 +99,9 @@ namespace DorreLio
                     foreach (DustParticle p in particles)
                     {
                         // Dividing the camera position by depth adds parallax, so deeper particles
-                        // lag further behind the camera.
-                        Vector2 position = new Vector2((base_position.X + i) * Global.gameState.camera.Width, (base_position.Y + j) * Global.gameState.camera.Height) + p.offset + Global.gameState.camera.getPosition() / p.depth;
+                        // lag further behind the camera; the shift is kept within one tile.
+                        Vector2 position = new Vector2((base_position.X + i) * Global.gameState.camera.Width, (base_position.Y + j) * Global.gameState.camera.Height) + p.offset
+                            + new Vector2(Global.gameState.camera.getPosition().X / p.depth % Global.gameState.camera.Width, Global.gameState.camera.getPosition().Y / p.depth % Global.gameState.camera.Height);
                         Global.gameProperties.screenManager.batch_particles.Draw(p.tex, position, null,
                             new Color(1.0f, 1.0f, 1.0f, p.alpha), 0, Vector2.Zero, 7.0f / p.depth, SpriteEffects.None, 1);
                     }

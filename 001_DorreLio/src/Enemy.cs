@@ -320,6 +320,7 @@ namespace DorreLio
             {
                 velocity.Y = 0;
                 falling = false;
+                return;
             }
             else if(collision.Y == 0 && stuckToRectangle)
             {

@@ -49,9 +49,9 @@ namespace DorreLio
 
             // "death_loop" is started and looped once, after which isPlaying stays true, so a
             // looping gib is only removed by falling out of the level.
-            if (!sprite.isPlaying)
+            if (sprite == null || !sprite.isPlaying)
             {
-                if (sprite.HasAnimation("death_loop"))
+                if (sprite != null && sprite.HasAnimation("death_loop"))
                 {
                     sprite.PlayAnimation("death_loop");
                     sprite.Loop();
@@ -66,12 +66,14 @@ namespace DorreLio
         /// </summary>
         public void drawNormal(SpriteBatch spriteBatch)
         {
-            sprite.DrawNormal(spriteBatch, position, 0.0f, Vector2.Zero, 2.0f, SpriteEffects.None);
+            if (sprite != null)
+                sprite.DrawNormal(spriteBatch, position, 0.0f, Vector2.Zero, 2.0f, SpriteEffects.None);
         }
 
         public void draw(SpriteBatch spriteBatch)
         {
-            sprite.Draw(spriteBatch, position, Color.White, 0.0f, Vector2.Zero, 2.0f);
+            if (sprite != null)
+                sprite.Draw(spriteBatch, position, Color.White, 0.0f, Vector2.Zero, 2.0f);
         }
     }
 }

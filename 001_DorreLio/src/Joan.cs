@@ -140,6 +140,9 @@ namespace DorreLio
                 return;
 
             ((Texture2D)Global.gameState.level.backgroundRT).GetData<Color>(0, new Rectangle((int)drawPos.X, (int)drawPos.Y, playerShadow.Width*2, playerShadow.Height*2), bgData, 0, bgData.Length);
+            // The mask starts as the current frame of the player's sprite.
+            sprite.GetFrameImage(ref playerShadow);
+            playerShadow.GetData<Color>(shadowData);
 
             for (int i = 0; i < playerShadow.Width; i++)
             {

@@ -197,6 +197,8 @@ namespace DorreLio
 
             Global.gameProperties.graphics.GraphicsDevice.SetRenderTarget(null);
 
+            if (levelTitle != null)
+                levelTitle.Dispose();
             levelTitle = rt;
         }
 

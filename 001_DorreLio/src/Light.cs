@@ -19,9 +19,8 @@ namespace DorreLio
 
         public Color GetColor()
         {
-            // Scales each channel by intensity before the byte cast, so intensity above 1 can wrap
-            // past 255 instead of clamping; alpha is not taken from color.
-            return new Color((byte)(color.R * intensity), (byte)(color.G * intensity), (byte)(color.B * intensity));
+            // Scales each channel by intensity, clamped to 255; alpha is not taken from color.
+            return new Color((int)(color.R * intensity), (int)(color.G * intensity), (int)(color.B * intensity));
         }
 
         public float GetEfficacy(Vector2 cameraCenter)
@@ -40,10 +39,8 @@ namespace DorreLio
         {
             if (other == null)
                 return 1;
-            // The difference is cast to int, so lights whose efficacies differ by under 1 compare
-            // equal, and two lights with negative infinity give a NaN whose cast result is not
-            // defined.
-            return (int)(GetEfficacy(Global.gameState.camera.getCenter()) - other.GetEfficacy(Global.gameState.camera.getCenter()));
+            // Lights with negative infinity compare equal to each other and below all others.
+            return GetEfficacy(Global.gameState.camera.getCenter()).CompareTo(other.GetEfficacy(Global.gameState.camera.getCenter()));
         }
 
     }

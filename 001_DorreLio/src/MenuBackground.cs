@@ -208,6 +208,7 @@ namespace DorreLio
                         // Advance in peg-line widths until linepos passes the target on both axes.
                         while (Math.Sign(linepos.X - at.X) != Math.Sign(linedir.X) || Math.Sign(linepos.Y - at.Y) != Math.Sign(linedir.Y))
                         {
+                            spriteBatch.Draw(pegline, linepos, new Rectangle(0, 0, (int)Math.Min(Vector2.Distance(at, linepos), pegline.Width), pegline.Height), Color.White, (float)angle, new Vector2(0, pegline.Height / 2), 1, SpriteEffects.None, 0);
                             linepos += linedir * pegline.Width;
                         }
                     }
@@ -218,10 +219,10 @@ namespace DorreLio
                 {
                     if (ZoneManager.map[i].HasLevels)
                     {
-                        spriteBatch.Draw(ZoneManager.map[i].hasUnlocked() || i == ZoneManager.FirstLegitZone ? pegActive : pegInactive, ZoneManager.map[i].position - new Vector2(pegActive.Width, pegActive.Height) / 2 + offset, Color.White);
                         // Draws all pegs up to and including the first zone that is still locked,
                         // then stops.
                         if (draw) break;
+                        spriteBatch.Draw(ZoneManager.map[i].hasUnlocked() || i == ZoneManager.FirstLegitZone ? pegActive : pegInactive, ZoneManager.map[i].position - new Vector2(pegActive.Width, pegActive.Height) / 2 + offset, Color.White);
                         if (!ZoneManager.map[i].hasUnlocked()) draw = true;
                     }
                 }

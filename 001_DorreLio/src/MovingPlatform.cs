@@ -208,6 +208,7 @@ namespace DorreLio
                 return;
 
             Stop(index);
+            cues[index].cue.Dispose();
 
             cues[index].cue = MusicManager.PlaySound("Moving Platform");
             cues[index].cue.SetVariable("DistanceFromPlayer", cues[index].distToPlayer);
@@ -325,6 +326,10 @@ namespace DorreLio
             if (isMoving)
             {
                 PlatformSoundManager.Start(cueIndex);
+            }
+            else if (!counterweight)
+            {
+                PlatformSoundManager.Stop(cueIndex);
             }
             forceMoving = isMoving;
         }

@@ -45,7 +45,11 @@ namespace DorreLio
                 // Floor is taken relative to the new spawn Y, so the base particle's floor acts as
                 // a fall distance. A null base floor stays null because lifted nullable addition
                 // yields null.
-                return Reinit(baseparticle.texture, position, velocity, baseparticle.gravity, baseparticle.lifetime, baseparticle.floor + position.Y, baseparticle.fade, baseparticle.spinDegPerSec, baseparticle.scale);
+                Reinit(baseparticle.texture, position, velocity, baseparticle.gravity, baseparticle.lifetime, baseparticle.floor + position.Y, baseparticle.fade, baseparticle.spinDegPerSec, baseparticle.scale);
+                // The template's velocity decay and its cap are copied too.
+                this.velocityDecay = baseparticle.velocityDecay;
+                this.minVelocityPro = baseparticle.minVelocityPro;
+                return this;
             }
             public Particle Reinit(Texture2D texture, Vector2 position, Vector2 velocity, Vector2 gravity, double lifetime, float? floor, bool fade, int? spindegreepersec, float? scale, float velocityDecay, float minVelocityPro)
             {

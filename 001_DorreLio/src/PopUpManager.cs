@@ -48,6 +48,7 @@ namespace DorreLio
         public void clear()
         {
             disablePopUp();
+            popUpEnabled = false;
             hidePopUp();
             popUpTriggers.Clear();
         }

@@ -101,7 +101,7 @@ namespace DorreLio
             {
                 // Adding a space after each newline lets a line break end its own word, so the
                 // next word is forced onto a new line.
-                string[] chunks = split.Replace("\n", "\n ").Split(' ');
+                string[] chunks = split.Replace("\n", "\n ").Split(new[] { ' ' }, System.StringSplitOptions.RemoveEmptyEntries);
                 string chunk = "";
                 int numBlankLines = 0; bool forceNextEndLine = false;
                 for (int j = 0; j < chunks.Length; j++)

@@ -57,7 +57,8 @@ namespace DorreLio
                 if (File.Exists(manifest))
                 {
                     WsManifest man = WsManifest.Read(manifest); 
-                    return man.displayname;
+                    if (man != null && man.displayname != null)
+                        return man.displayname;
                 }
                 return Language;
             }

@@ -77,9 +77,12 @@ namespace DorreLio
 
             // Four bytes per pixel for RGBA, so a 32x32 image needs 4096 bytes.
             byte[] buffer = new byte[4 * width * height];
-            // The texture is already created when this fails and is dropped unreturned.
+            // The texture is already created when this fails, so it is released.
             if (!SteamUtils.GetImageRGBA(id, buffer, buffer.Length))
+            {
+                texture.Dispose();
                 return null;
+            }
 
             texture.SetData(buffer);
             return texture;

@@ -71,7 +71,7 @@ namespace DorreLio
                 // Fraction of the fade elapsed, clamped to 0..1.
                 float alpha = MathHelper.Clamp((float)(taken.TotalMilliseconds / taking.TotalMilliseconds), 0f, 1f);
 
-                if (currentMode == FadeMode.IN || (currentMode == FadeMode.OUTTHENIN && taken.Seconds >= taking.Seconds / 2))
+                if (currentMode == FadeMode.IN)
                 {
                     alpha = 1 - alpha;
                     // IN goes from opaque to clear; OUT goes from clear to opaque.
@@ -83,7 +83,7 @@ namespace DorreLio
                 }
                 else
                 {
-                    if (taken.Seconds >= taking.Seconds / 2)
+                    if (taken.TotalMilliseconds >= taking.TotalMilliseconds / 2)
                     {
                         alpha = 1 - alpha;
                         current.A = (byte)(alpha * 255 * 2);

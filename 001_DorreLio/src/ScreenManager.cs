@@ -193,14 +193,13 @@ namespace DorreLio
 
         public void MyDraw(MyGameTime gameTime)
         {
-            int changablePointerForProfiler = FpsCounter.StartProfile(new Color(110, 110, 110), "Other Draw", ProfileType.ALLDRAW);
+            int drawProfile = FpsCounter.StartProfile(new Color(110, 110, 110), "Other Draw", ProfileType.ALLDRAW);
 
             #region Normal
 
 
-            // This reassigns the profiler handle, so the outer "Other Draw" profile opened above
-            // is never ended with its own handle.
-            changablePointerForProfiler = FpsCounter.StartProfile(new Color(0.8f, 0.1f, 0.5f), "Normal Pass", ProfileType.DRAW);
+            // Each pass has its own profile; the outer "Other Draw" one is ended last.
+            int changablePointerForProfiler = FpsCounter.StartProfile(new Color(0.8f, 0.1f, 0.5f), "Normal Pass", ProfileType.DRAW);
 
 
             GraphicsDevice.SetRenderTarget(renderTargetN);
@@ -331,7 +330,7 @@ namespace DorreLio
             batch_particles.End();
             batch_r.End();
 
-            FpsCounter.EndProfile(changablePointerForProfiler);
+            FpsCounter.EndProfile(drawProfile);
             #endregion
 
             FpsCounter.Hit(gameTime.ElapsedGameTime); FpsCounter.Draw();

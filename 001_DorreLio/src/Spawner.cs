@@ -23,10 +23,10 @@ namespace DorreLio
 
         bool mDefToggle;
         /// <summary>
-        /// Setting this also counts as one switch-on, so a default-on spawner starts active before
-        /// reset runs.
+        /// Setting this to true also counts as one switch-on, so a default-on spawner starts active
+        /// before reset runs.
         /// </summary>
-        public bool defaultToggle { set { mDefToggle = value; onRefs++; } get { return mDefToggle; } }
+        public bool defaultToggle { set { mDefToggle = value; if (value) onRefs++; } get { return mDefToggle; } }
         /// <summary>
         /// Reference count of active switches: setOn and setOff add and remove one each, and the
         /// spawner runs while the count is above zero.

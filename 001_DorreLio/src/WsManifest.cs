@@ -19,7 +19,7 @@ namespace DorreLio
             if (!File.Exists(path))
                 return null;
             var manifest = new WsManifest();
-            var reader = new StreamReader(new FileStream(path, FileMode.Open));
+            var reader = new StreamReader(new FileStream(path, FileMode.Open, FileAccess.Read));
             while (!reader.EndOfStream)
             {
                 // Split limit of 2 keeps any later colons inside the value.

@@ -86,11 +86,10 @@ namespace DorreLio
         {
             if (HasLevels)
             {
+                // The zone stays locked unless any level in the range is unlocked.
+                locked = true;
                 for (int i = 0; i < endIndex - startIndex + 1; i++)
                 {
-                    // locked is reassigned on every pass, so after the loop it reflects only the
-                    // last level in the range, not whether any level is unlocked.
-                    locked = true;
                     if (ZoneManager.progression[i + startIndex].unlocked)
                     {
                         locked = false;

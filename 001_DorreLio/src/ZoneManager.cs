@@ -174,6 +174,7 @@ namespace DorreLio
                         }
                         catch (FormatException)
                         {
+                            tr.Close();
                             throw new FormatException("Missing or malformed position numbers in zone "+i);
                         }
                         zs = progression.Count;
@@ -203,6 +204,7 @@ namespace DorreLio
                         {
                             // A missing level file stops loading with an exception rather than
                             // being skipped.
+                            tr.Close();
                             throw new FileNotFoundException("The level '" + vals[0] + "' in progression was not found");
                         }
                         progression.Add(level);
@@ -211,7 +213,7 @@ namespace DorreLio
             }
             // create the last zone
             if (i != -1)
-                map.Add(new Zone(pos, i, zs, Math.Max(zs, progression.Count-1), ii));
+                map.Add(new Zone(pos, i, zs, progression.Count-1, ii));
             // officialCount is taken before custom levels are appended, so indexes below it are
             // official levels only.
             officialCount = progression.Count;

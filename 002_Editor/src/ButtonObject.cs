@@ -119,9 +119,9 @@ namespace Editor
 
         public override void ExtractReferences()
         {
-            // The list is rebuilt on each save, but attachedToN keeps its old value when there is
-            // no attachment.
+            // The list is rebuilt on each save, and attachedToN is -1 when there is no attachment.
             targetsN = new List<int>();
+            attachedToN = -1;
             if (attachedTo != null)
             {
                 attachedToN = SaveAide.GetIndex((ButtonTarget)attachedTo);

@@ -103,12 +103,12 @@ namespace Editor
 				DeviceResetting(this, EventArgs.Empty);
 
 			// The back buffer only grows: taking the larger size lets a smaller control reuse the
-			// existing buffer without a reset.
+			// existing buffer.
 			parameters.BackBufferWidth = Math.Max(parameters.BackBufferWidth, width);
 			parameters.BackBufferHeight = Math.Max(parameters.BackBufferHeight, height);
 
-			// DeviceReset is raised even though the device itself is not reset here; only the
-			// stored parameters change.
+			graphicsDevice.Reset(parameters);
+
 			if (DeviceReset != null)
 				DeviceReset(this, EventArgs.Empty);
 		}

@@ -51,9 +51,9 @@ namespace Editor
         public override void Draw(SpriteBatch batch)
         {
             Texture2D tex = ThemeManager.GetImage(this);
-            // Both flips are drawn as a half-turn rotation around the origin; one flip uses the
-            // matching sprite effect.
-            batch.Draw(tex,new Vector2((position.X+position.Width/2)*64, (position.Y + position.Height / 2) * 64), null, Color.White, (flipx&&flipy)?(float)Math.PI:0, new Vector2(64*(float)Math.Floor((double)position.Width/2), 64 * (float)Math.Floor((double)position.Height / 2)),1.0f, flipx ^ flipy ? flipx ? SpriteEffects.FlipHorizontally : SpriteEffects.FlipVertically : SpriteEffects.None, 1.0f);
+            // Both flips are drawn as a half-turn rotation around the image's centre; one flip uses
+            // the matching sprite effect.
+            batch.Draw(tex,new Vector2((position.X+position.Width/2f)*64, (position.Y + position.Height / 2f) * 64), null, Color.White, (flipx&&flipy)?(float)Math.PI:0, new Vector2(32f*position.Width, 32f*position.Height),1.0f, flipx ^ flipy ? flipx ? SpriteEffects.FlipHorizontally : SpriteEffects.FlipVertically : SpriteEffects.None, 1.0f);
         }
     }
 }

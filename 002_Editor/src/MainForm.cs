@@ -232,6 +232,8 @@ namespace Editor {
                 return;
             }
 
+            // The answer holds for the closing that follows, which would otherwise ask again.
+            Global.gameProperties.map.unsavedChanges = false;
             Application.Exit();
         }
 
@@ -263,7 +265,7 @@ namespace Editor {
 
             // Keeps the previous selection when it is still in range; otherwise selects the first
             // tileset.
-            if (index < tilesetsListBox.Items.Count) {
+            if (index >= 0 && index < tilesetsListBox.Items.Count) {
                 tilesetsListBox.SelectedIndex = index;
             } else {
                 tilesetsListBox.SelectedIndex = 0;
@@ -586,8 +588,7 @@ namespace Editor {
             baseKey.DeleteSubKey("UserChoice", false);
 
 
-            RegistryKey FileTypeKey = baseKey.CreateSubKey("Software")
-                .CreateSubKey("Classes").CreateSubKey(".cmb");
+            RegistryKey FileTypeKey = Registry.CurrentUser.CreateSubKey("Software\\Classes\\.cmb");
             // The default value is the file type's ProgID.
             FileTypeKey.SetValue("", "cameraobscura.cmb");
 

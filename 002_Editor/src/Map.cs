@@ -146,9 +146,9 @@ namespace Editor
                 target = tiles;
 
             // Screen to map pixels through the inverse camera, then divided by 64 to get a tile
-            // cell; the cast truncates toward zero.
-            int localx = (int)(ConvertToMap(new Vector2(e.X, e.Y)).X / 64.0f);
-            int localy = (int)(ConvertToMap(new Vector2(e.X, e.Y)).Y / 64.0f);
+            // cell, rounded down so clicks left of or above the map stay outside it.
+            int localx = (int)Math.Floor(ConvertToMap(new Vector2(e.X, e.Y)).X / 64.0f);
+            int localy = (int)Math.Floor(ConvertToMap(new Vector2(e.X, e.Y)).Y / 64.0f);
             // Clicks outside the map's tile bounds change nothing.
             if (localx >= 0 && localy >= 0 && localx < Width && localy < Height)
             {
@@ -314,7 +314,9 @@ namespace Editor
                         // A waypoint created this way inherits the previous waypoint's velocity.
                         int velocity = ((MovingPlatformWaypoint)Global.settingTarget).velocity;
                         selectedObject = AddObjectAt(new MovingPlatformWaypoint(Vector2.Zero), new Vector2(x, y));
-                        ((MovingPlatformWaypoint)selectedObject).velocity = velocity;
+                        // Outside the map nothing is added.
+                        if (selectedObject != null)
+                            ((MovingPlatformWaypoint)selectedObject).velocity = velocity;
                         ((MovingPlatformWaypoint)Global.settingTarget).next = (MovingPlatformWaypoint)selectedObject;
                         changed = true;
                     }
@@ -453,6 +455,7 @@ namespace Editor
             {
                 EmptyObjectsDialog dialog = new EmptyObjectsDialog();
                 DialogResult result = dialog.ShowDialog();
+                dialog.Dispose();
                 switch (result)
                 {
                     case DialogResult.Yes:
@@ -484,9 +487,9 @@ namespace Editor
             tiles.Clear();
             objects.Clear();
 
-            BinaryReader reader = new BinaryReader(new FileStream(filename, FileMode.Open));
-            CameraObscuraMap map = new CameraObscuraMap(reader);
-            reader.Close();
+            CameraObscuraMap map;
+            using (BinaryReader reader = new BinaryReader(new FileStream(filename, FileMode.Open)))
+                map = new CameraObscuraMap(reader);
 
             theme = map.theme;
             backgroundOffset = map.backgroundOffset;
@@ -653,12 +656,18 @@ namespace Editor
             if (!string.IsNullOrEmpty(directory) && !Directory.Exists(directory))
                 Directory.CreateDirectory(directory);
             BinaryWriter writer = new BinaryWriter(new FileStream(filename, FileMode.Create));
-            // The filename is set and unsaved changes cleared before writing, so the title shows
-            // the file even if writing then fails.
+            // The filename is set before writing, so the title shows the file even if writing then
+            // fails; unsaved changes are cleared only once the map is written.
             this.filename = filename; //tentatively set the map's filename
+            try
+            {
+                map.Save(writer);
+            }
+            finally
+            {
+                writer.Close();
+            }
             unsavedChanges = false;
-            map.Save(writer);
-            writer.Close();
             
             // Every successful save sets the achievement and stores stats.
             Steamworks.SteamUserStats.SetAchievement("CREATE_CUSTOM_LEVEL");

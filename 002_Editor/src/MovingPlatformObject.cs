@@ -68,8 +68,8 @@ namespace Editor
                 Vector2 vect = new Vector2(d.X, d.Y);
                 float rot = (float)Math.Atan2((double)dir.Y, (double)dir.X);
                 // Draws arrow segments, each clipped to the remaining distance, until the cursor
-                // passes the next waypoint on both axes.
-                while (Math.Sign(vect.X - a.X) != Math.Sign(dir.X) || Math.Sign(vect.Y - a.Y) != Math.Sign(dir.Y))
+                // passes the next waypoint on both axes; two waypoints on one tile get no arrow.
+                while (a != d && (Math.Sign(vect.X - a.X) != Math.Sign(dir.X) || Math.Sign(vect.Y - a.Y) != Math.Sign(dir.Y)))
                 {
                     batch.Draw(arrowLine, vect, new Rectangle(0, 0, (int)Math.Min(Vector2.Distance(a, vect), arrowLine.Width), arrowLine.Height), Color.White, rot, new Vector2(0, (float)(arrowLine.Height / 2)), 1, SpriteEffects.None, 1);
                     vect += dir * arrowLine.Width;

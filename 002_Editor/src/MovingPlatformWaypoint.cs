@@ -76,11 +76,8 @@ namespace Editor
 
         public override void ExtractReferences()
         {
-            // With no next, nextN keeps whatever value it had before.
-            if (next != null)
-            {
-                nextN = SaveAide.GetIndex(next);
-            }
+            // With no next, nextN is 0, which no waypoint uses.
+            nextN = SaveAide.GetIndex(next);
             thisN = SaveAide.GetIndex(this);
         }
 

@@ -271,6 +271,14 @@ namespace BackgroundImporter
                 lastStrip = layerStrip;
             }
 
+            // When no band is visible, the flash alpha falls back to 127 and the colours keep their
+            // last values.
+            if (totalHeight == 0)
+            {
+                FlashAlpha = 127;
+                return;
+            }
+
             // Each band's lighting is averaged, weighted by how many of its rows are on screen, so
             // bands filling more of the view dominate.
             AmbientColor = new Color(ambientLight / totalHeight);
@@ -285,14 +293,6 @@ namespace BackgroundImporter
             // Tile lighting is ambient plus 0.89 of directional. The Color constructor clamps each
             // channel to 0..1.
             TileAmbientColor = new Color((AmbientColor.ToVector3() + DirectionalColor.ToVector3() * 0.89f));
-
-            // When no band is visible, the flash alpha falls back to 127. The colours above are
-            // still assigned before this check.
-            if (totalHeight == 0)
-            {
-                FlashAlpha = 127;
-                return;
-            }
 
             FlashAlpha = (byte)(flashAlpha / totalHeight);
         }
@@ -526,16 +526,16 @@ namespace BackgroundImporter
         /// The stored value plus the accumulated scroll from velx, so the scroll shifts every draw
         /// position.
         /// </summary>
-        public int staticx { get { return mstaticx + xoffvel; } set { mstaticx = value; } }
+        public int staticx { get { return mstaticx + (int)xoffvel; } set { mstaticx = value; } }
 
-        public int staticy { get { return mstaticy + yoffvel; } set { mstaticy = value; } }
+        public int staticy { get { return mstaticy + (int)yoffvel; } set { mstaticy = value; } }
         int mstaticx;
         int mstaticy;
 
         public float velx;
         public float vely;
-        public int xoffvel;
-        public int yoffvel;
+        public float xoffvel;
+        public float yoffvel;
 
         public int Width
         {
@@ -604,8 +604,8 @@ namespace BackgroundImporter
         {
             // The modulo keeps the scroll offset within one tile width, so it stays small however
             // long the scroll runs. Width must be non-zero.
-            xoffvel = (int)(xoffvel + velx * elapsed.TotalSeconds) % Width;
-            yoffvel = (int)(yoffvel + vely * elapsed.TotalSeconds) % Height;
+            xoffvel = (float)(xoffvel + velx * elapsed.TotalSeconds) % Width;
+            yoffvel = (float)(yoffvel + vely * elapsed.TotalSeconds) % Height;
         }
 
         public void Draw(SpriteBatch batch, Rectangle cameraBounds, Rectangle mapSize, int xoff, int ypos, bool drawDebug, Pass pass)
@@ -636,8 +636,8 @@ namespace BackgroundImporter
                 {
                     // Rows further below the horizon get a smaller distance and so a larger
                     // parallax, which gives the floor-like shear.
-                    float rowdist = (float)(cameraBounds.Height / (2 * Math.Tan(Background.fov / 2)) * (shearelevation / (i - shearhorizon)) - 1); //distance of row i
-                    float x = left + left / (1 + rowdist * Background.parallaxFactor.X) - (target.Height - i) * shearoffsetmultiplier;
+                    float rowdist = (float)(cameraBounds.Height / (2 * Math.Tan(Background.fov * Math.PI / 360)) * (shearelevation / (i - shearhorizon)) - 1); //distance of row i
+                    float x = left - left / (1 + rowdist * Background.parallaxFactor.X) - (target.Height - i) * shearoffsetmultiplier;
                     // Each row band is 2 source pixels tall, matching the loop step.
                     batch.Draw(target, new Vector2(x + staticx, ypos + (float)i * scale + staticy), new Rectangle(0, i, target.Width, 2), Color.White, 0, Vector2.Zero, scale, SpriteEffects.None, 1);
                 }

@@ -509,8 +509,9 @@ namespace Tilesets
             }
 
             // bounds is updated last because changeX and changeY must be measured from the old
-            // origin.
+            // origin. The pixel position moves with the origin, so the tiles stay where they were.
             bounds = newBounds;
+            position += new Vector2(changeX * TileSizeX, changeY * TileSizeY);
         }
 
         /// <summary>
@@ -551,10 +552,10 @@ namespace Tilesets
                     {
                         if (flashed)
                             tiles[x][y].tileset.DrawFlashedTile(batch, tiles[x][y].tile,
-                                new Vector2(x * TileSizeX, y * TileSizeY) + position, scale, tiles[x][y].background ? Color.DimGray : color);
+                                new Vector2(x * TileSizeX, y * TileSizeY) + position + offset, scale, tiles[x][y].background ? Color.DimGray : color);
                         else
                             tiles[x][y].tileset.DrawTile(batch, tiles[x][y].tile,
-                                new Vector2(x * TileSizeX, y * TileSizeY) + position, scale, tiles[x][y].background ? Color.DimGray : color);
+                                new Vector2(x * TileSizeX, y * TileSizeY) + position + offset, scale, tiles[x][y].background ? Color.DimGray : color);
                     }
                 }
             }

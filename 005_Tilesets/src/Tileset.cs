@@ -107,9 +107,9 @@ namespace Tilesets
         {
             // Tile 0, negative numbers and numbers past the end all draw tile 0.
             if (tile > 0 && tile < use.Length)
-                batch.Draw(use[tile], position, color);
+                batch.Draw(use[tile], position, null, color, 0, Vector2.Zero, scale, SpriteEffects.None, 0);
             else
-                batch.Draw(use[0], position, color);
+                batch.Draw(use[0], position, null, color, 0, Vector2.Zero, scale, SpriteEffects.None, 0);
         }
 
         /// <summary>

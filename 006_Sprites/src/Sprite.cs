@@ -179,7 +179,7 @@ namespace Sprites {
                 // Overshoot carries into the next frame; with 40 ms left and 50 ms elapsed, the
                 // next frame loses 10 ms.
                 TimeSpan remains = gameTime - thisFrame;
-                thisFrame = type.animations[this.animation].frames[frame].length - remains;
+                thisFrame = (animationLength.HasValue ? TimeSpan.FromTicks(animationLength.Value.Ticks / type.animations[this.animation].frames.Count) : type.animations[this.animation].frames[frame].length) - remains;
             }
         }
 
@@ -235,13 +235,14 @@ namespace Sprites {
         public void PlayAnimation(string animation, TimeSpan length) {
             Stop();
             this.animation = animation;
-            // The given length is stored but Update still uses each frame's own length.
+            // The given length is split evenly over the frames; Update uses it in place of each
+            // frame's own length.
             animationLength = length;
             frame = 0;
             isPlaying = true;
 
             // Unlike the other overload, a missing or empty animation throws here.
-            thisFrame = type.animations[this.animation].frames[frame].length;
+            thisFrame = TimeSpan.FromTicks(length.Ticks / type.animations[this.animation].frames.Count);
         }
 
         /// <summary>
@@ -260,9 +261,8 @@ namespace Sprites {
         /// <param name="origin">the specified origin</param>
         /// <param name="scale">the specified scale</param>
         public void Draw(SpriteBatch batch, Color color, float rotation, Vector2 origin, float scale) {
-            // The hotspot offset is added here and again by each overload below, so it is applied
-            // more than once.
-            Draw(batch, position + this.GetFrameCenterOffset() * scale, color, rotation, origin, scale);
+            // The hotspot offset is added once, by the overload that draws.
+            Draw(batch, position, color, rotation, origin, scale);
         }
         /// <summary>
         /// Draws the current sprite on the spritebatch with the specified position, color, rotation, origin, and scale
@@ -274,7 +274,7 @@ namespace Sprites {
         /// <param name="origin">the specified origin</param>
         /// <param name="scale">the specified scale</param>
         public void Draw(SpriteBatch batch, Vector2 position, Color color, float rotation, Vector2 origin, float scale) {
-            Draw(batch, position + this.GetFrameCenterOffset() * scale, color, rotation, origin, scale, SpriteEffects.None);
+            Draw(batch, position, color, rotation, origin, scale, SpriteEffects.None);
         }
         /// <summary>Draws the sprite using a spritebatch. Will not draw the normal map. Centered using the hotspot of the current frame.</summary>
         /// <param name="batch">The specified spritebatch</param>
@@ -291,10 +291,10 @@ namespace Sprites {
         /// <summary>Draws the current sprite on the spritebatch</summary>
         /// <param name="batch">the specified spritebatch</param>
         public void DrawNormal(SpriteBatch batch) {
-            DrawNormal(batch, position + this.GetFrameCenterOffset() * scale, rotation, origin, scale, SpriteEffects.None);
+            DrawNormal(batch, position, rotation, origin, scale, SpriteEffects.None);
         }
         public void DrawNormal(SpriteBatch batch, float rotation, Vector2 origin, float scale) {
-            DrawNormal(batch, position + this.GetFrameCenterOffset() * scale, rotation, origin, scale, SpriteEffects.None);
+            DrawNormal(batch, position, rotation, origin, scale, SpriteEffects.None);
         }
         /// <summary>Draws the sprites normal map using a spritebatch. It will not draw the image. Centered with the hotspot of the current frame.</summary>
         /// <param name="batch">The specified spritebatch</param>

@@ -149,7 +149,7 @@ namespace Sprites {
             float cos = (float)Math.Cos(rotation), sin = (float)Math.Sin(rotation);
             // The centering offset is turned by the rotation so it stays fixed to the rotated
             // sprite.
-            Vector2 rotoff = new Vector2(this.centeringOffset.X * cos + this.centeringOffset.Y * sin, this.centeringOffset.X * sin + this.centeringOffset.Y * cos);
+            Vector2 rotoff = new Vector2(this.centeringOffset.X * cos - this.centeringOffset.Y * sin, this.centeringOffset.X * sin + this.centeringOffset.Y * cos);
             batch.Draw(usenormal, position + rotoff, new Rectangle(frame * width, 0, width, height), Color.White, rotation, origin, scale, effects, layerDepth);
         }
 
@@ -165,7 +165,7 @@ namespace Sprites {
         /// <param name="scale">the specified scale</param>
         public void DrawFrame(SpriteBatch batch, Vector2 position, int frame, Color color, float rotation, Vector2 origin, float scale, SpriteEffects effects, float layerDepth) {
             float cos = (float)Math.Cos(rotation), sin = (float)Math.Sin(rotation);
-            Vector2 rotoff = new Vector2(this.centeringOffset.X * cos + this.centeringOffset.Y * sin, this.centeringOffset.X * sin + this.centeringOffset.Y * cos);
+            Vector2 rotoff = new Vector2(this.centeringOffset.X * cos - this.centeringOffset.Y * sin, this.centeringOffset.X * sin + this.centeringOffset.Y * cos);
             batch.Draw(this.image, position + rotoff, new Rectangle(frame * width, 0, width, height), color, rotation, origin, scale, effects, layerDepth);
         }
     }

@@ -26,6 +26,7 @@ namespace Microsoft.Xna.Framework.Graphics
         public IntPtr DeviceWindowHandle { get; set; }
         public PresentInterval PresentationInterval { get; set; }
         public bool IsFullScreen { get; set; }
+        public PresentationParameters Clone() { return (PresentationParameters)MemberwiseClone(); }
     }
 
     public struct Viewport
@@ -39,9 +40,12 @@ namespace Microsoft.Xna.Framework.Graphics
         public GraphicsDevice(GraphicsAdapter adapter, GraphicsProfile graphicsProfile, PresentationParameters presentationParameters)
         {
             Viewport = new Viewport { Width = presentationParameters.BackBufferWidth, Height = presentationParameters.BackBufferHeight };
+            PresentationParameters = presentationParameters.Clone();
         }
 
         public Viewport Viewport { get; set; }
+        public PresentationParameters PresentationParameters { get; private set; }
+        public void Reset(PresentationParameters presentationParameters) { PresentationParameters = presentationParameters.Clone(); }
         public void Clear(Color color) { }
         public void Dispose() { }
     }

@@ -152,6 +152,62 @@ namespace EditorTests
 
             Assert.Equal(1, map.RemoveOrphans());
             Assert.Empty(button.targets);
+
+            // Links gone before a save are not written back with their old numbers.
+            var waypoint = Add<MovingPlatformWaypoint>("moving platform waypoint", 5, 5);
+            button.attachedToN = 2;
+            waypoint.nextN = 2;
+            button.ExtractReferences();
+            waypoint.ExtractReferences();
+            Assert.Equal((-1, 0), (button.attachedToN, waypoint.nextN));
+        }
+
+        [Fact]
+        public void WaypointLinksStayInsideTheMap()
+        {
+            var platform = Add<MovingPlatformObject>("moving platform", 8, 6);
+            var first = Add<MovingPlatformWaypoint>("moving platform waypoint", 12, 6);
+            var second = Add<MovingPlatformWaypoint>("moving platform waypoint", 12, 6);
+            platform.first = first;
+            first.next = second;
+            // A chain with two waypoints on one tile is drawn when the platform is selected.
+            platform.DrawSelected(new Microsoft.Xna.Framework.Graphics.SpriteBatch(null));
+
+            // Link mode: a click outside the map adds no waypoint.
+            Global.settingTarget = second;
+            try { map.ClickObject(At(-3, -3)); }
+            finally { Global.settingTarget = null; }
+            Assert.Null(second.next);
+            Assert.Equal(3, map.GetObjectsOfType<MapObject>().Count);
+
+            // Half a tile left of the map is outside it too.
+            ThemeManager.currentTileset = TilesetManager.GetTileset("stone");
+            Vector2 screen = Map.ConvertToScreen(new Vector2(-32, 64 + 32));
+            map.ClickHeld(new MouseEventArgs(MouseButtons.Left, 1, (int)screen.X, (int)screen.Y, 0));
+            Assert.Null(map.tiles.GetTileLocal(0, 1).tileset);
+        }
+
+        [Fact]
+        public void MapViewGrowsItsBackBufferAndFilesAreAssociated()
+        {
+            var service = GraphicsDeviceService.AddRef(IntPtr.Zero, 10, 10);
+            service.ResetDevice(5000, 4000);
+            Assert.Equal(5000, service.GraphicsDevice.PresentationParameters.BackBufferWidth);
+            service.Release(false);
+
+            Microsoft.Win32.Registry.CurrentUser.DeleteSubKeyTree("Software\\Classes\\.cmb", false);
+            // The user confirms the closing message once it is up.
+            var answer = new Timer { Interval = 100 };
+            answer.Tick += (s, e) =>
+            {
+                foreach (Form form in Application.OpenForms.Cast<Form>().ToArray())
+                    if (form.Text == "File Association Complete") form.Close();
+            };
+            answer.Start();
+            try { typeof(MainForm).GetMethod("AssociateFiles", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(MainForm.instance, new object[] { null, EventArgs.Empty }); }
+            finally { answer.Dispose(); }
+            using (var command = Microsoft.Win32.Registry.CurrentUser.OpenSubKey("Software\\Classes\\.cmb\\shell\\open\\command"))
+                Assert.Contains("%1", (string)command.GetValue(""));
         }
 
         [Fact]

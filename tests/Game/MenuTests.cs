@@ -83,6 +83,13 @@ namespace GameTests
             GameHost.Press(Keys.Right);
             GameHost.Frames(30);
             Assert.Equal("", GameHost.Errors);
+
+            // Paging back before the screen is black fades back to the photo shown.
+            FieldInfo transitionTime = typeof(NewAlbum).GetField("transitionTime", BindingFlags.NonPublic | BindingFlags.Instance);
+            GameHost.Until(() => (float)transitionTime.GetValue(GameHost.Top) == 0, 300);
+            GameHost.Press(Keys.Left, 1);
+            GameHost.Press(Keys.Right, 1);
+            GameHost.Until(() => (float)transitionTime.GetValue(GameHost.Top) == 0, 300);
             GameHost.ToMainMenu();
         }
 

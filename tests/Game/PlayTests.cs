@@ -1,5 +1,6 @@
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using DorreLio;
 using DorreLio.GameScreens;
 using Microsoft.Xna.Framework;
@@ -77,6 +78,15 @@ namespace GameTests
             GameHost.Frames(60);
             GameHost.Release(Keys.W);
             Assert.True(Global.gameState.camera.Bounds.Top < top, "camera top " + Global.gameState.camera.Bounds.Top + " from " + top);
+
+            // Zoomed in, the view's edges are one zoomed screen apart.
+            Camera camera = Global.gameState.camera;
+            camera.setZoom(2);
+            typeof(Camera).GetField("currentZoom", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(camera, 2f);
+            GameHost.Frames(1);
+            Assert.Equal((float)camera.Width, camera.Right - camera.Left, 0);
+            Assert.Equal((float)camera.Height, camera.Bottom - camera.Top, 0);
+            camera.setZoom(1);
             GameHost.ToMainMenu();
         }
 
@@ -116,6 +126,25 @@ namespace GameTests
             Place(18, 11);
             GameHost.Frames(10);
             Enemy walker = Global.gameState.enemies.enemies.Single();
+            Assert.False(walker.isFalling());
+
+            // Running right into a wall, a walker stops beside it, not inside it.
+            FieldInfo velocity = typeof(Enemy).GetField("velocity", BindingFlags.NonPublic | BindingFlags.Instance);
+            object was = velocity.GetValue(walker);
+            Vector2 at = walker.position;
+            velocity.SetValue(walker, new Vector2(100, 0));
+            var wall = new Rectangle((int)at.X + walker.width - 4, (int)at.Y - 64, 64, 256);
+            Collision.walkerCollision(walker, wall);
+            Assert.InRange(walker.position.X + walker.width, wall.Left - 2, wall.Left);
+            velocity.SetValue(walker, was);
+            walker.position = at;
+
+            // A gib without a sprite sheet ends at once.
+            var gib = new EnemyGib(null, Vector2.Zero, at, false, null);
+            gib.update(new MyGameTime(System.TimeSpan.FromSeconds(0.1)));
+            gib.draw(null);
+            Assert.True(gib.delete);
+
             Player.position = walker.position - new Vector2(0, Player.Height - walker.height);
             GameHost.Until(() => Global.gameState.gib != null, 60);
             GameHost.Until(() => Global.gameState.gib == null && Player.alpha > 0, 600);

@@ -6,6 +6,7 @@ using BackgroundImporter;
 using MapLoader;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Content;
+using Microsoft.Xna.Framework.Graphics;
 using Sprites;
 using Tilesets;
 using Xunit;
@@ -157,11 +158,23 @@ namespace Tests
 
             group.Refactor();
             Assert.Equal(new Rectangle(-3, 0, 4, 1), group.bounds);
+            // The pixel position follows the origin, so the tiles are drawn where they were.
+            Assert.Equal(new Vector2(-3 * 64, 0), group.position);
 
             var empty = new TileGroup(new Vector2(2, 2), false, true, 64, 64, light);
             empty.Refactor();
             Assert.Equal((1, 1), (empty.Width, empty.Height));
             Assert.Equal(light, empty.tiles[0][0].tileset);
+        }
+
+        [Fact]
+        public void TilesAreDrawnAtTheirScaleAndOffset()
+        {
+            Assert.Equal(new Rectangle(10, 20, 16, 16), Graphics.Drawn(b => stone.DrawTile(new[] { Graphics.Blank(8, 8) }, b, 0, new Vector2(10, 20), 2, Color.White)));
+
+            var group = new TileGroup(new Vector2(1, 1), 64, 64, null);
+            group.SetTile(0, 0, new Tile(stone));
+            Assert.Equal(new Rectangle(40, 30, 64, 64), Graphics.Drawn(b => group.Draw(b, new Vector2(10, 10), new Vector2(30, 20), 1, Color.White, false)));
         }
 
         [Fact]
@@ -194,6 +207,7 @@ namespace Tests
         }
     }
 
+    [Collection("graphics")]
     public class SpriteTests
     {
         [Fact]
@@ -229,6 +243,36 @@ namespace Tests
             sprite.PlayAnimation("walking");
             for (int i = 0; i < 4; i++) sprite.Update(TimeSpan.FromMilliseconds(200));
             Assert.Equal((2, false), (sprite.frame, sprite.isPlaying));
+
+            // A requested length is split evenly: 100 ms a frame.
+            sprite.PlayAnimation("walking", TimeSpan.FromMilliseconds(300));
+            sprite.Update(TimeSpan.FromMilliseconds(110));
+            sprite.Update(TimeSpan.FromMilliseconds(89));
+            Assert.Equal(1, sprite.frame);
+        }
+
+        [Fact]
+        public void SpriteIsDrawnAtItsHotspotOnce()
+        {
+            var sheet = new SpriteSheet();
+            var file = new SpriteFile("still", "n", 4, 4, 3, 2) { image = Graphics.Blank(4, 4), normal = Graphics.Blank(4, 4) };
+            sheet.AddFile(file);
+            var still = new SpriteAnimation("still");
+            still.AddFrame(new Frame(0, 100, "still"));
+            sheet.AddAnimation(still);
+            var sprite = new Sprite(sheet, new Vector2(100, 100), 0, 1);
+
+            var drawn = Graphics.Drawn(b => sprite.Draw(b, sprite.position, Color.White, 0, Vector2.Zero, 1, SpriteEffects.None));
+            Assert.Equal(drawn, Graphics.Drawn(b => sprite.Draw(b)));
+            Assert.Equal(drawn, Graphics.Drawn(b => sprite.DrawNormal(b)));
+            Assert.Equal(drawn, Graphics.Drawn(b => sprite.DrawNormal(b, 0, Vector2.Zero, 1)));
+
+            // The centering offset turns with the frame: (3, 2) at a quarter turn is (-2, 3).
+            var plain = new SpriteFile("still", "n", 4, 4, 0, 0) { image = file.image };
+            float turn = MathHelper.PiOver2;
+            var turned = Graphics.Drawn(b => plain.DrawFrame(b, new Vector2(98, 103), 0, Color.White, turn, Vector2.Zero, 1, SpriteEffects.None, 0));
+            Assert.Equal(turned, Graphics.Drawn(b => file.DrawFrame(b, new Vector2(100, 100), 0, Color.White, turn, Vector2.Zero, 1, SpriteEffects.None, 0)));
+            Assert.Equal(turned, Graphics.Drawn(b => file.DrawFrameNormalMap(b, new Vector2(100, 100), 0, turn, Vector2.Zero, 1, SpriteEffects.None)));
         }
     }
 
@@ -268,7 +312,22 @@ namespace Tests
             // Scrolling wraps within one image width.
             image.velx = 1000;
             image.Update(TimeSpan.FromSeconds(0.6));
-            Assert.Equal(88, image.xoffvel);
+            Assert.Equal(88, image.staticx);
+            // Slow scrolling adds up over the frames.
+            image.velx = 30;
+            for (int i = 0; i < 60; i++) image.Update(TimeSpan.FromSeconds(1 / 60.0));
+            Assert.InRange(image.staticx, 117, 118);
+
+            // With no band in view the lights keep their values.
+            var empty = new Background();
+            empty.Draw(null, new Rectangle(0, 0, 640, 480), new Rectangle(0, 0, 640, 480), false, Pass.COLOR);
+            Assert.Equal((Vector3.Zero, (byte)127), (empty.DirectionalDir, empty.FlashAlpha));
+
+            // A sheared image: rows below the horizon trail the camera, nearer rows more.
+            var floor = new StripImage { texture = Graphics.Blank(4, 4), scale = 1, doShear = true, shearelevation = 1 };
+            var rows = Graphics.Drawn(b => floor.Draw(b, new Rectangle(100, 0, 640, 480), new Rectangle(0, 0, 2000, 480), 0, 0, false, Pass.COLOR));
+            Assert.InRange(rows.Left, 1, 99);
+            Assert.Equal(104, rows.Right);
         }
 
         static void WriteBackground(BinaryWriter w)

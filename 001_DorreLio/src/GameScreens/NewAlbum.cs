@@ -152,7 +152,7 @@ namespace DorreLio.GameScreens
 
         /// <summary>
         /// Assigning a new value loads that photo's level synchronously and then skips 20 updates;
-        /// assigning the same value does nothing.
+        /// assigning the same value only fades the black out again.
         /// </summary>
         private int displayingPhoto
         {
@@ -169,6 +169,8 @@ namespace DorreLio.GameScreens
                     LoadBackground();
                     skipUpdate = 20; // make it seem a little more transitiony 
                 }
+                else
+                    transitionDirection = -1;
             }
         }
 
@@ -471,9 +473,7 @@ namespace DorreLio.GameScreens
         private void LoadBackground()
         {
             // Load the level this photo shows
-            int levelGot = Global.gameProperties.photoAlbum.GetPhotoLevel(currentPhoto);
-            // Uses currentPhoto rather than displayingPhoto; both match when this runs from the
-            // displayingPhoto setter.
+            int levelGot = Global.gameProperties.photoAlbum.GetPhotoLevel(displayingPhoto);
             Global.gameState.level.play(new List<ZoneLevel>() { ZoneManager.progression[levelGot] }, levelGot);
 
             Global.gameState.level.setLevel(0);
@@ -481,16 +481,19 @@ namespace DorreLio.GameScreens
             // matches, the camera keeps its previous position.
             foreach (PopupTrigger trigger in Global.gameState.level.currentMap.popupTriggers)
             {
-                if (trigger.index == currentPhoto)
+                if (trigger.index == displayingPhoto)
                 {
                     Global.gameState.camera.reset();
                     Global.gameState.camera.setPosition(trigger.GetPointPositionReal());
                 }
             }
 
-            // Ends the load and starts fading the black wipe out.
+            // Ends the load and starts fading the black wipe out; a photo paged to meanwhile is
+            // shown next.
             backgroundLoading = false;
             transitionDirection = -1;
+            if (currentPhoto != displayingPhoto)
+                wantsDisplay = currentPhoto;
         }
     }
 }

@@ -186,7 +186,8 @@ namespace DorreLio.GameScreens
                     Rectangle demoBounds = new Rectangle(150, 300 + ((demoText.Length - 1) * 40), (int)sz.X, (int)sz.Y);
                     var mouse = Mouse.GetState();
 
-                    if (demoBounds.Contains(new Point(mouse.X, Mouse.GetState().Y)))
+                    // The link is only on screen before the credits roll.
+                    if (!rolling && demoBounds.Contains(new Point(mouse.X, Mouse.GetState().Y)))
                     {
                         // The link is copied to the clipboard and opened, and copied switches on
                         // the notice drawn below the text.

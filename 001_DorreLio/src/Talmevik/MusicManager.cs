@@ -72,7 +72,7 @@ namespace Talmevik
 			set
 			{
 				volumeadj = value;
-				MediaPlayer.Volume = MusicVolume * volumeadj;
+				MusicVolume = musicvolume;
 			}
 		}
 
@@ -207,9 +207,8 @@ namespace Talmevik
 
 		public static void revertFade() {
             fading = false;
-            // Restores the volume without volumeadj, so a halved volume from pauseToTemp is lost
-            // here until VolumeAdjustment is set again.
-            MediaPlayer.Volume = musicvolume;
+            // Restores the volume with volumeadj, so a halved volume from pauseToTemp is kept.
+            MediaPlayer.Volume = musicvolume * volumeadj;
         }
 
 		public static void Loop() {
@@ -247,12 +246,20 @@ namespace Talmevik
 		{
 			if (soundBank == null)
 				return null;
-			Cue cue = soundBank.GetCue(sound);
-			// Distance is scaled down by 50 and clamped to 0..99 before it is passed to the cue;
-			// e.g. 1000 units gives 20.
-			cue.SetVariable("DistanceFromPlayer", MathHelper.Clamp(Global.gameState.player.getDistanceToPlayer(position) / 50f, 0f, 99f));
-			cue.Play();
-			return cue;
+			try
+			{
+				Cue cue = soundBank.GetCue(sound);
+				// Distance is scaled down by 50 and clamped to 0..99 before it is passed to the cue;
+				// e.g. 1000 units gives 20.
+				cue.SetVariable("DistanceFromPlayer", MathHelper.Clamp(Global.gameState.player.getDistanceToPlayer(position) / 50f, 0f, 99f));
+				cue.Play();
+				return cue;
+			}
+			catch (ArgumentException)
+			{
+				System.Console.WriteLine("Warning: XACT cue '" + sound + "' not found.");
+				return null;
+			}
 		}
 
 		public static void Update(MyGameTime gameTime) {

@@ -24,6 +24,7 @@ namespace Editor.PhotoProcess {
             if (!Directory.Exists(photoPath)) return "No Photos directory.";
             string englishPath = Path.Combine(photoPath, "English");
             if (!Directory.Exists(englishPath)) return "No English directory.";
+            if (!File.Exists(Path.Combine(photoPath, "index.txt"))) return "No 'index.txt' file found in the Photos directory.";
 
             // The first line gives the number of entries and each later line is "file;level"; only
             // the file name is read back here.
@@ -145,6 +146,7 @@ namespace Editor.PhotoProcess {
                     levelsDone++;
                 } catch (FileNotFoundException) {
                     String error = "Map file '" + level + "' in progression.txt not found";
+                    index.Close();
                     return error;
                 }
             }
