@@ -126,7 +126,9 @@ namespace GameTests
             Place(18, 11);
             GameHost.Frames(10);
             Enemy walker = Global.gameState.enemies.enemies.Single();
-            Assert.False(walker.isFalling());
+            // On the ground it walks; it does not play its falling animations.
+            var sprite = (Sprites.Sprite)typeof(Enemy).GetField("sprite", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(walker);
+            Assert.DoesNotContain("falling", sprite.animation);
 
             // Running right into a wall, a walker stops beside it, not inside it.
             FieldInfo velocity = typeof(Enemy).GetField("velocity", BindingFlags.NonPublic | BindingFlags.Instance);
