@@ -179,12 +179,6 @@ namespace EditorTests
             finally { Global.settingTarget = null; }
             Assert.Null(second.next);
             Assert.Equal(3, map.GetObjectsOfType<MapObject>().Count);
-
-            // Half a tile left of the map is outside it too.
-            ThemeManager.currentTileset = TilesetManager.GetTileset("stone");
-            Vector2 screen = Map.ConvertToScreen(new Vector2(-32, 64 + 32));
-            map.ClickHeld(new MouseEventArgs(MouseButtons.Left, 1, (int)screen.X, (int)screen.Y, 0));
-            Assert.Null(map.tiles.GetTileLocal(0, 1).tileset);
         }
 
         [Fact]

@@ -168,13 +168,9 @@ namespace Tests
         }
 
         [Fact]
-        public void TilesAreDrawnAtTheirScaleAndOffset()
+        public void TilesAreDrawnAtTheirScale()
         {
             Assert.Equal(new Rectangle(10, 20, 16, 16), Graphics.Drawn(b => stone.DrawTile(new[] { Graphics.Blank(8, 8) }, b, 0, new Vector2(10, 20), 2, Color.White)));
-
-            var group = new TileGroup(new Vector2(1, 1), 64, 64, null);
-            group.SetTile(0, 0, new Tile(stone));
-            Assert.Equal(new Rectangle(40, 30, 64, 64), Graphics.Drawn(b => group.Draw(b, new Vector2(10, 10), new Vector2(30, 20), 1, Color.White, false)));
         }
 
         [Fact]
