@@ -90,6 +90,19 @@ namespace GameTests
             GameHost.Press(Keys.Left, 1);
             GameHost.Press(Keys.Right, 1);
             GameHost.Until(() => (float)transitionTime.GetValue(GameHost.Top) == 0, 300);
+
+            // A page turned while the next photo waits to be shown: each photo still gets its own
+            // level (photo 0 is in the 40-wide level 0, photo 1 in level 1).
+            FieldInfo wantsDisplay = typeof(NewAlbum).GetField("wantsDisplay", BindingFlags.NonPublic | BindingFlags.Instance);
+            PropertyInfo currentPhoto = typeof(NewAlbum).GetProperty("currentPhoto", BindingFlags.NonPublic | BindingFlags.Instance);
+            GameHost.Press(Keys.Left, 1);
+            GameHost.Until(() => (int)wantsDisplay.GetValue(GameHost.Top) == 0, 120);
+            currentPhoto.SetValue(GameHost.Top, 1);
+            GameHost.Until(() => (float)transitionTime.GetValue(GameHost.Top) == 0 && (int)wantsDisplay.GetValue(GameHost.Top) < 0, 300);
+            Assert.Equal(48, Global.gameState.level.currentMap.width);
+            GameHost.Press(Keys.Left, 1);
+            GameHost.Until(() => (float)transitionTime.GetValue(GameHost.Top) == 0 && (int)wantsDisplay.GetValue(GameHost.Top) < 0, 300);
+            Assert.Equal(40, Global.gameState.level.currentMap.width);
             GameHost.ToMainMenu();
         }
 

@@ -244,7 +244,7 @@ namespace DorreLio.GameScreens
             }
 			
 			// A pending photo is only shown once the current picture and the one before it have
-			// finished sliding.
+			// finished sliding; it is the photo paged to by then.
 			if(wantsDisplay >= 0)
 			{
 				// Wait for the next words on the current screen to finish
@@ -253,7 +253,7 @@ namespace DorreLio.GameScreens
 					// Wait for the previous screen to move far enough off screen
 					if(currentPhoto == 0 || stack[currentPhoto-1].Stopped())
 					{
-						displayingPhoto = wantsDisplay;
+						displayingPhoto = currentPhoto;
 						wantsDisplay = -1;
 						return;
 					}
