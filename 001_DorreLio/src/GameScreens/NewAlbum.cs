@@ -285,8 +285,8 @@ namespace DorreLio.GameScreens
                         // The first background load waits until the stack has fully risen in.
                         stackOnTime = stackOnTimeTotal;
 
-                        // Start loading the first background
-                        displayingPhoto = 0;
+                        // Start loading the first background, or the one paged to meanwhile
+                        displayingPhoto = currentPhoto;
                     }
                 }
             }
@@ -488,12 +488,9 @@ namespace DorreLio.GameScreens
                 }
             }
 
-            // Ends the load and starts fading the black wipe out; a photo paged to meanwhile is
-            // shown next.
+            // Ends the load and starts fading the black wipe out.
             backgroundLoading = false;
             transitionDirection = -1;
-            if (currentPhoto != displayingPhoto)
-                wantsDisplay = currentPhoto;
         }
     }
 }
