@@ -167,7 +167,7 @@ namespace Editor
                 {
                     // Shapes are rebuilt after each edit; the main tile group is not.
                     if (target != tiles)
-                        target.Refactor();
+                        target.CropToContent();
                     // Neighbours within two cells are updated too, since a tile's look can depend
                     // on the tiles around it.
                     for (int x = -2; x <= 2; x++)
@@ -461,7 +461,7 @@ namespace Editor
                     case DialogResult.Yes:
                         foreach (ShapeObject obj in deletelist)
                         {
-                            obj.Refactor();
+                            obj.CropToContent();
                         }
                         break;
                     case DialogResult.No:

@@ -62,9 +62,9 @@ namespace Editor
             shape.SetPosition(newPosition);
         }
 
-        public void Refactor()
+        public void CropToContent()
         {
-            shape.Refactor();
+            shape.CropToContent();
         }
     }
 }

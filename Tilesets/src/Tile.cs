@@ -27,9 +27,9 @@ namespace Tilesets
         /// The tileset must resolve to one with an image, or this read throws on null.
         /// </summary>
         public byte GetSurroundingType() {
-            if (!tileset.isTriangle) return 18;
-            if (auto == 0) return 162;
-            return 98;
+            if (!tileset.isTriangle) return TileGroup.Surrounding.SOLID_NONTRIANGLE;
+            if (auto == 0) return TileGroup.Surrounding.TRIANGLE_LEFT;
+            return TileGroup.Surrounding.TRIANGLE_RIGHT;
         }
         
         public int tilesetIndex = -1;

@@ -435,7 +435,7 @@ namespace Tilesets
         /// shrinks to one tile holding the default tileset, so the group never ends up 0x0.
         /// Example: filled tiles at x 2..4 and y 1..1 give CropLocal(2,1,3,1).
         /// </summary>
-        public void Refactor()
+        public void CropToContent()
         {
             int xmax = 0;
             int xmin = Width - 1;
@@ -646,11 +646,11 @@ namespace Tilesets
         public TileGroup Intersection(Rectangle box)
         {
             Rectangle group = new Rectangle((int)position.X, (int)position.Y, bounds.Width * TileSizeX, bounds.Height * TileSizeY);
-            Rectangle sectd = Rectangle.Intersect(box, group);
+            Rectangle intersection = Rectangle.Intersect(box, group);
             // The section origin is local to this group because position is subtracted first.
-            // Example: position.X=128, sectd.X=200, tile width 64 gives column 1.
-            Rectangle section = new Rectangle((int)((sectd.X - position.X) / TileSizeX), (int)((sectd.Y - position.Y) / TileSizeY),
-                sectd.Width / TileSizeX, sectd.Height / TileSizeY);
+            // Example: position.X=128, intersection.X=200, tile width 64 gives column 1.
+            Rectangle section = new Rectangle((int)((intersection.X - position.X) / TileSizeX), (int)((intersection.Y - position.Y) / TileSizeY),
+                intersection.Width / TileSizeX, intersection.Height / TileSizeY);
             TileGroup newgroup = new TileGroup(new Vector2(this.bounds.Width, this.bounds.Height), this);
             newgroup.position = this.position;
             for (int x = section.Left; x < section.Right; x++)
@@ -745,7 +745,7 @@ namespace Tilesets
             byte sw = GetSurroundingType(x, y, -1, 1);
             byte nw = GetSurroundingType(x, y, -1, -1);
 
-            int check = 0;
+            int tileIndex = 0;
 
 
             List<Surrounding> tilemap = TileGroup.tilemap;
@@ -767,11 +767,11 @@ namespace Tilesets
                         continue;
                     // This turns a (column, row) in the tileset image into a linear index.
                     // Example: (3, 2) with 8 tiles across gives 19.
-                    check = t.x + t.y * tset.TilesAcross;
+                    tileIndex = t.x + t.y * tset.TilesAcross;
                     break;
                 }
             }
-            tiles[x][y].SetTile(check);
+            tiles[x][y].SetTile(tileIndex);
         }
 
         /// <summary>

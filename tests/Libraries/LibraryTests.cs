@@ -156,13 +156,13 @@ namespace Tests
             group.SetTile(-3, 0, new Tile(stone));
             Assert.Equal(new Rectangle(-3, -1, 5, 3), group.bounds);
 
-            group.Refactor();
+            group.CropToContent();
             Assert.Equal(new Rectangle(-3, 0, 4, 1), group.bounds);
             // The pixel position follows the origin, so the tiles are drawn where they were.
             Assert.Equal(new Vector2(-3 * 64, 0), group.position);
 
             var empty = new TileGroup(new Vector2(2, 2), false, true, 64, 64, light);
-            empty.Refactor();
+            empty.CropToContent();
             Assert.Equal((1, 1), (empty.Width, empty.Height));
             Assert.Equal(light, empty.tiles[0][0].tileset);
         }
