@@ -149,8 +149,8 @@ namespace BackgroundImporter
 
         public void Update(TimeSpan elapsed)
         {
-            foreach (Strip f in strips)
-                f.Update(elapsed);
+            foreach (Strip strip in strips)
+                strip.Update(elapsed);
 
             foreach (Transition t in transitions)
                 t.Update(elapsed);
@@ -292,7 +292,7 @@ namespace BackgroundImporter
 
             // Tile lighting is ambient plus 0.89 of directional. The Color constructor clamps each
             // channel to 0..1.
-            TileAmbientColor = new Color((AmbientColor.ToVector3() + DirectionalColor.ToVector3() * 0.89f));
+            TileAmbientColor = new Color(AmbientColor.ToVector3() + DirectionalColor.ToVector3() * 0.89f);
 
             FlashAlpha = (byte)(flashAlpha / totalHeight);
         }
@@ -367,7 +367,7 @@ namespace BackgroundImporter
                 directionalDir = Vector3.Normalize(new Vector3(-1, -1, 1));
             }
 
-            flashalpha = (input.ReadByte());
+            flashalpha = input.ReadByte();
         }
     }
 
@@ -396,17 +396,17 @@ namespace BackgroundImporter
 
         public static Strip Read(ContentReader input)
         {
-            Strip f = new Strip();
-            f.name = input.ReadString();
+            Strip strip = new Strip();
+            strip.name = input.ReadString();
 
             int count = input.ReadInt32();
 
             for (int i = 0; i < count; i++)
-                f.images.Add(StripImage.Read(input));
+                strip.images.Add(StripImage.Read(input));
 
-            f.ReadLights(input);
+            strip.ReadLights(input);
 
-            return f;
+            return strip;
         }
 
         public StripImage GetImage(string path)
@@ -639,26 +639,26 @@ namespace BackgroundImporter
                     float rowdist = (float)(cameraBounds.Height / (2 * Math.Tan(Background.fov * Math.PI / 360)) * (shearelevation / (i - shearhorizon)) - 1); //distance of row i
                     float x = left - left / (1 + rowdist * Background.parallaxFactor.X) - (target.Height - i) * shearoffsetmultiplier;
                     // Each row band is 2 source pixels tall, matching the loop step.
-                    batch.Draw(target, new Vector2(x + staticx, ypos + (float)i * scale + staticy), new Rectangle(0, i, target.Width, 2), Color.White, 0, Vector2.Zero, scale, SpriteEffects.None, 1);
+                    batch.Draw(target, new Vector2(x + staticx, ypos + i * scale + staticy), new Rectangle(0, i, target.Width, 2), Color.White, 0, Vector2.Zero, scale, SpriteEffects.None, 1);
                 }
             }
             else
             {
                 float parallaxAmount = left / (1 + depth * Background.parallaxFactor.X);
 
-                int imagemidpoint = 0;
+                int startColumn = 0;
 
                 // A pinned image is placed at column xoverride + 1, and only one tile is drawn.
                 if (xoverride >= 0)
                 {
-                    imagemidpoint = xoverride + 1;
-                    parallaxAmount = (left - parallaxAmount);
+                    startColumn = xoverride + 1;
+                    parallaxAmount = left - parallaxAmount;
                 }
                 else
                 {
                     // The index of the tile under the parallaxed left edge, so drawing starts near
                     // the visible area.
-                    imagemidpoint = ((int)Math.Floor(parallaxAmount / Width));
+                    startColumn = (int)Math.Floor(parallaxAmount / Width);
                     parallaxAmount = left - parallaxAmount;
                 }
 
@@ -666,11 +666,9 @@ namespace BackgroundImporter
                 // image scrolls in from.
                 for (int i = velx > 0 ? -1 : 0; i < (velx < 0 ? 1 : 0) + (xoverride >= 0 ? 1 : Math.Ceiling((float)cameraBounds.Width / Width) + 2); i++)
                 {
-                    Vector2 position = new Vector2(parallaxAmount + Width * (i + imagemidpoint) + (xoff % Width - Width), ypos);
+                    Vector2 position = new Vector2(parallaxAmount + Width * (i + startColumn) + (xoff % Width - Width), ypos);
 
-                    Rectangle camRect = cameraBounds;
-
-                    if (new Rectangle((int)position.X, (int)position.Y, Width, Height).Intersects(camRect))
+                    if (new Rectangle((int)position.X, (int)position.Y, Width, Height).Intersects(cameraBounds))
                     {
                         if (radius <= 0)
                         {
