@@ -85,8 +85,8 @@ namespace Sprites {
         /// </summary>
         /// <param name="frame">the specified frame number</param>
         /// <returns>The frame</returns>
-        public void GetFrame(int frame, ref Texture2D inimage) {
-            GetFrame(this.image, frame, ref inimage);
+        public void GetFrame(int frame, ref Texture2D frameImage) {
+            GetFrame(this.image, frame, ref frameImage);
         }
 
         /// <summary>Gets the center offset of the specified frame.</summary>
@@ -101,16 +101,16 @@ namespace Sprites {
         /// </summary>
         /// <param name="frame">the specified frame number</param>
         /// <returns>The frame</returns>
-        public void GetFrameNormalMap(int frame, ref Texture2D inimage) {
-            GetFrame(this.normal, frame, ref inimage);
+        public void GetFrameNormalMap(int frame, ref Texture2D frameImage) {
+            GetFrame(this.normal, frame, ref frameImage);
         }
         /// <summary>
         /// Gets a specific frame as a file and places it in the image parameter
         /// </summary>
         /// <param name="image">the specified file</param>
         /// <param name="frame">the specified frame number</param>
-        /// <param name="inimage">The output image (null for new Texture2D)</param>
-        private void GetFrame(Texture2D image, int frame, ref Texture2D inimage) {
+        /// <param name="frameImage">The output image (null for new Texture2D)</param>
+        private void GetFrame(Texture2D image, int frame, ref Texture2D frameImage) {
             // A missing texture leaves the output texture unchanged.
             if(image == null) {
                 return;
@@ -119,10 +119,10 @@ namespace Sprites {
             image.GetData(0, new Rectangle(frame * width, 0, width, height), returnBuffer, 0, returnBuffer.Length);
 
             // The output texture is reused when its size already matches a frame, else replaced.
-            if(inimage == null || inimage.Width != width || inimage.Height != height) {
-                inimage = new Texture2D(image.GraphicsDevice, width, height);
+            if(frameImage == null || frameImage.Width != width || frameImage.Height != height) {
+                frameImage = new Texture2D(image.GraphicsDevice, width, height);
             }
-            inimage.SetData(returnBuffer);
+            frameImage.SetData(returnBuffer);
         }
 
         /// <summary>Draws a normal map frame using a spritebatch</summary>

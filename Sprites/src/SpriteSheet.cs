@@ -103,8 +103,8 @@ namespace Sprites {
         /// <param name="animation">the specified animation</param>
         /// <param name="frame">the specified frame number</param>
         /// <returns>the frame</returns>
-        public void GetAnimationFrame(string animation, int aframe, ref Texture2D inimage) {
-            files[animations[animation].frames[aframe].file].GetFrame(animations[animation].frames[aframe].id, ref inimage);
+        public void GetAnimationFrame(string animation, int aframe, ref Texture2D frameImage) {
+            files[animations[animation].frames[aframe].file].GetFrame(animations[animation].frames[aframe].id, ref frameImage);
         }
 
         /// <summary>Gets the center offset of the frame.</summary>

@@ -18,7 +18,7 @@ namespace Sprites {
             }
             int numanims = input.ReadInt32();
             for(int i = 0; i < numanims; i++) {
-                SpriteAnimation anim = new Sprites.SpriteAnimation(input.ReadString());
+                SpriteAnimation anim = new SpriteAnimation(input.ReadString());
                 int numframes = input.ReadInt32();
                 for(int j = 0; j < numframes; j++) {
                     // Each frame is read as id, length in milliseconds, then the file name.
