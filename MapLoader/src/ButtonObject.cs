@@ -82,9 +82,9 @@ namespace MapLoader
             // exactly one target; earlier files have none.
             if (version >= 4)
             {
-                int r2 = read.ReadInt32();
+                int targetCount = read.ReadInt32();
                 
-                for (int cnt = 0; cnt < r2; cnt++)
+                for (int cnt = 0; cnt < targetCount; cnt++)
                 {
                     r.targetNumbers.Add(read.ReadInt32());
                 }
@@ -128,11 +128,11 @@ namespace MapLoader
             // attached".
             if (attachedToN < 0)
             {
-                write.Write((int)-1);
+                write.Write(-1);
             }
             else
             {
-                write.Write((int)attachedToN);
+                write.Write(attachedToN);
             }
         }
     }

@@ -131,9 +131,9 @@ namespace MapLoader
 
 
             // Tiles are stored column by column: all of x=0's rows, then x=1, and so on.
-            for (int cnt = 0; cnt < width; cnt++)
+            for (int x = 0; x < width; x++)
             {
-                for (int cnt2 = 0; cnt2 < height; cnt2++)
+                for (int y = 0; y < height; y++)
                 {
                     int value = stream.ReadInt32();
 
@@ -141,7 +141,7 @@ namespace MapLoader
                     // fields for it.
                     if (this.version >= 19 && value < 0)
                     {
-                        tiles.tiles[cnt][cnt2] = null;
+                        tiles.tiles[x][y] = null;
                         continue;
                     }
 
@@ -152,13 +152,13 @@ namespace MapLoader
                     {
                         auto = stream.ReadInt32();
                     }
-                    var newtile = new Tilesets.Tile(value, auto);
+                    var newtile = new Tile(value, auto);
                     newtile.tile = stream.ReadInt32();
 
                     // The background flag per tile exists from version 16.
                     if (version >= 16) { newtile.background = stream.ReadBoolean(); }
 
-                    tiles.tiles[cnt][cnt2] = newtile;
+                    tiles.tiles[x][y] = newtile;
                 }
             }
 
@@ -216,7 +216,7 @@ namespace MapLoader
                     }
                 }
             }
-            catch (System.IO.EndOfStreamException)
+            catch (EndOfStreamException)
             { }
 
         }
@@ -272,24 +272,24 @@ namespace MapLoader
 
             stream.Write(width);
             stream.Write(height);
-            for (int cnt = 0; cnt < width; cnt++)
+            for (int x = 0; x < width; x++)
             {
-                for (int cnt2 = 0; cnt2 < height; cnt2++)
+                for (int y = 0; y < height; y++)
                 {
-                    var tile2 = this.tiles.GetTileLocal(cnt, cnt2);
+                    var tile = this.tiles.GetTileLocal(x, y);
                     // Empty cells, or tiles with neither a tileset nor a valid index, are written
                     // as -1 alone, matching the reader's skip from version 19.
-                    if (tile2 == null || (tile2.tileset == null && tile2.tilesetIndex < 0))
+                    if (tile == null || (tile.tileset == null && tile.tilesetIndex < 0))
                     {
                         stream.Write(-1);
                     }
                     else
                     {
 
-                        stream.Write(tile2.tilesetIndex);
-                        stream.Write(tile2.auto);
-                        stream.Write(tile2.tile);
-                        stream.Write(tile2.background);
+                        stream.Write(tile.tilesetIndex);
+                        stream.Write(tile.auto);
+                        stream.Write(tile.tile);
+                        stream.Write(tile.background);
                     }
                 }
             }
