@@ -86,7 +86,7 @@ namespace Editor
         {
             Texture2D image = ThemeManager.GetImage(this);
             // Drawn around its center, 32 px into the tile, so rotation pivots in place.
-            batch.Draw(image, new Rectangle(position.X * 64 + (int)Math.Round((double)32), position.Y * 64 + (int)Math.Round((double)32), image.Width, image.Height), null, Color.White, (float)this.rotation, new Vector2((float)32, (float)32), SpriteEffects.None, 1f);
+            batch.Draw(image, new Rectangle(position.X * 64 + 32, position.Y * 64 + 32, image.Width, image.Height), null, Color.White, (float)this.rotation, new Vector2(32, 32), SpriteEffects.None, 1f);
         }
 
         public override void DrawSelected(SpriteBatch batch)

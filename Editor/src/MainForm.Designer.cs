@@ -975,7 +975,7 @@ namespace Editor
             this.popupWildcardButton.TabIndex = 3;
             this.popupWildcardButton.Text = "Add";
             this.popupWildcardButton.UseVisualStyleBackColor = true;
-            this.popupWildcardButton.Click += new System.EventHandler(this.PpopupInsertWildcard);
+            this.popupWildcardButton.Click += new System.EventHandler(this.PopupInsertWildcard);
             // 
             // popupWildcardList
             // 

@@ -169,13 +169,13 @@ namespace Editor {
 
             String filename = Global.gameProperties.map.filename;
 
-            List<MapObject> lc = Global.gameProperties.map.GetObjectsOfType<DoorZoneObject>();
-            List<MapObject> lr = Global.gameProperties.map.GetObjectsOfType<DoorObject>();
+            List<MapObject> doorZones = Global.gameProperties.map.GetObjectsOfType<DoorZoneObject>();
+            List<MapObject> doors = Global.gameProperties.map.GetObjectsOfType<DoorObject>();
 
             bool foundEndDoor = false;
             bool foundStartDoor = false;
 
-            foreach (MapObject o in lr) {
+            foreach (MapObject o in doors) {
                 if (((DoorObject)o).type == DoorType.START) {
                     foundStartDoor = true;
                 } else if (((DoorObject)o).type == DoorType.END) {
@@ -184,7 +184,7 @@ namespace Editor {
             }
             // Any door zone counts as an end, so a map needs a start door plus either an end door
             // or a door zone.
-            foreach (MapObject dz in lc) {
+            foreach (MapObject dz in doorZones) {
                 foundEndDoor = true;
             }
 
@@ -345,14 +345,13 @@ namespace Editor {
             bool viewPlatform = false;
             bool viewEnemy = false;
             bool viewPopup = false;
-            bool mopmov = false;
-            bool mopwyp = false;
-            bool mopLZ = false;
-            bool mopDoor = false;
-			bool mopDZ = false;
-            bool mopSpawn = false;
-            bool mopAIWP = false;
-            bool mopImage = false;
+            bool viewWaypoint = false;
+            bool viewLightZone = false;
+            bool viewDoor = false;
+			bool viewDoorZone = false;
+            bool viewSpawner = false;
+            bool viewAIWaypoint = false;
+            bool viewImage = false;
 
 
             if (obj is PopupTrigger) {
@@ -387,12 +386,12 @@ namespace Editor {
                 viewEnemy = true;
                 objpanelEnemy.Invalidate();
             } else if (obj is MovingPlatformObject) {
-                mopmov = true;
+                viewPlatform = true;
                 trackVisibleCheckbox.Checked = ((MovingPlatformObject)obj).drawTrack;
                 objpanelmp_counterweightcheck.Checked = ((MovingPlatformObject)obj).counterweight;
                 objpanelPlatform.Invalidate();
             } else if (obj is MovingPlatformWaypoint) {
-                mopwyp = true;
+                viewWaypoint = true;
                 // Stored velocity is the shown speed times 64, and ChangeWarpSpeed truncates it
                 // back to int. For example, 1.50 shown is stored as 96, and a stored 100 shows as
                 // 1.5625. Negative velocities show as 0.
@@ -401,14 +400,14 @@ namespace Editor {
                 movingPlatformWarps.Checked = ((MovingPlatformWaypoint)Global.gameProperties.map.selectedObject).warps;
                 objpanelWaypoint.Invalidate();
             } else if (obj is LightZone) {
-                mopLZ = true;
+                viewLightZone = true;
                 objpanelLightZone.Invalidate();
             } else if (obj is DoorObject) {
-                mopDoor = true;
+                viewDoor = true;
                 doorVisible.Checked = (obj as DoorObject).isVisible;
                 objpanelDoor.Invalidate();
             } else if (obj is DoorZoneObject) {
-                mopDZ = true;
+                viewDoorZone = true;
                 if ((obj as DoorZoneObject).exitsRight) {
                     objpanelDoorZoneExRight.Checked = true;
                 } else {
@@ -416,14 +415,14 @@ namespace Editor {
                 }
                 objpanelDoorZone.Invalidate();
             } else if (obj is SpawnerObject) {
-                mopSpawn = true;
+                viewSpawner = true;
                 // The item index equals the enum value only because InitializeTypes adds names in
                 // Enum.GetNames order. This holds only while EnemyType values run 0, 1, 2… without
                 // gaps.
                 spawnerEnemyType.SelectedItem = spawnerEnemyType.Items[(int)((SpawnerObject)obj).type];
                 // The control's range is 1..100 and interval's is 0..100, so stored values outside
                 // those throw when assigned to Value.
-                spawnerChildren.Value = (decimal)((SpawnerObject)obj).maxChildren;
+                spawnerChildren.Value = ((SpawnerObject)obj).maxChildren;
                 spawnerInterval.Value = (decimal)((SpawnerObject)obj).interval;
                 if (((SpawnerObject)obj).startsLeft) {
                     spawnerStartRight.Checked = false;
@@ -435,7 +434,7 @@ namespace Editor {
 
                 objpanelSpawner.Invalidate();
             } else if (obj is AIWaypointObject) {
-                mopAIWP = true;
+                viewAIWaypoint = true;
                 if (((AIWaypointObject)Global.gameProperties.map.selectedObject).type == AIWaypointType.START) {
                     aiwpStart.Checked = true;
                 } else {
@@ -443,7 +442,7 @@ namespace Editor {
                 }
                 objpanelAIWP.Invalidate();
             } else if (obj is ImageObject) {
-                mopImage = true;
+                viewImage = true;
                 // IndexOf gives -1 for a key not in the list, so the first image is shown. When
                 // that changes the index, ImageObjectImageChange then stores that first key on the
                 // object.
@@ -462,14 +461,14 @@ namespace Editor {
             objpanelButton.Visible = viewButton;
             objpanelPopup.Visible = viewPopup;
             objpanelEnemy.Visible = viewEnemy;
-            objpanelPlatform.Visible = mopmov;
-            objpanelWaypoint.Visible = mopwyp;
-            objpanelLightZone.Visible = mopLZ;
-            objpanelDoor.Visible = mopDoor;
-            objpanelSpawner.Visible = mopSpawn;
-            objpanelDoorZone.Visible = mopDZ;
-            objpanelAIWP.Visible = mopAIWP;
-            objpanelImage.Visible = mopImage;
+            objpanelPlatform.Visible = viewPlatform;
+            objpanelWaypoint.Visible = viewWaypoint;
+            objpanelLightZone.Visible = viewLightZone;
+            objpanelDoor.Visible = viewDoor;
+            objpanelSpawner.Visible = viewSpawner;
+            objpanelDoorZone.Visible = viewDoorZone;
+            objpanelAIWP.Visible = viewAIWaypoint;
+            objpanelImage.Visible = viewImage;
         }
 
         #region MenuItems
@@ -532,7 +531,7 @@ namespace Editor {
             Global.removingTarget = Global.gameProperties.map.selectedObject;
         }
         
-        private void PpopupInsertWildcard(object sender, EventArgs e) {
+        private void PopupInsertWildcard(object sender, EventArgs e) {
             if (popupWildcardList.Text != "") {
                 // Appends a token such as " {control.jump}"; the text change then reaches the
                 // popup through objpanel_PopupSetText.
@@ -731,9 +730,8 @@ namespace Editor {
         #endregion
 
         void TileContextFlood(object sender, EventArgs e) {
-            System.Drawing.Rectangle crect = tileContextMenuStrip1.Bounds;
             // The flood starts at the map cell found from the context menu's top-left corner.
-            Vector2 actual = Map.ConvertToMap(new Vector2(crect.Left, tileContextMenuStrip1.Bounds.Top));
+            Vector2 actual = Map.ConvertToMap(new Vector2(tileContextMenuStrip1.Bounds.Left, tileContextMenuStrip1.Bounds.Top));
 
             Global.gameProperties.map.Flood((int)actual.X, (int)actual.Y);
 

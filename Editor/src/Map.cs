@@ -174,9 +174,7 @@ namespace Editor
                     {
                         for (int y = -2; y <= 2; y++)
                         {
-                            int newx = localx + x;
-                            int newy = localy + y;
-                            target.UpdateTile(newx, newy);
+                            target.UpdateTile(localx + x, localy + y);
                         }
                     }
                 }
@@ -415,10 +413,10 @@ namespace Editor
             return count;
         }
 
-        public bool IsOrphan(MapObject obh)
+        public bool IsOrphan(MapObject obj)
         { 
-            if(obh!=null)
-                return !objects.Contains(obh);
+            if(obj!=null)
+                return !objects.Contains(obj);
             return false;
         }
 
@@ -571,16 +569,16 @@ namespace Editor
             }
             // For button targets the first object with a given key is kept and later duplicates
             // are skipped, with one warning per load.
-            bool targetflag = false;
+            bool warnedDuplicate = false;
             foreach (MapObject obj in objects)
             {
                 if (obj is ButtonTarget)
                 {
                     if (LoadAide.targets.ContainsKey(((ButtonTarget)obj).GetThisN()))
                     {
-                        if (!targetflag)
+                        if (!warnedDuplicate)
                         {
-                            targetflag = true;
+                            warnedDuplicate = true;
                             MessageBox.Show("Multiple button targets with the same key were loaded. Verify that all button connections loaded correctly", "Warning", MessageBoxButtons.OK, MessageBoxIcon.Information);
                         }
                     }
@@ -623,22 +621,22 @@ namespace Editor
             map.tiles = this.tiles;
             // Waypoints and button targets are numbered separately from 1 in object-list order;
             // the same numbers are read back as keys on load.
-            int wavenum = 0;
+            int number = 0;
             foreach (MapObject obj in objects)
             {
                 if (obj is MovingPlatformWaypoint)
                 {
-                    wavenum++;
-                    SaveAide.waypoints.Add((MovingPlatformWaypoint)obj, wavenum);
+                    number++;
+                    SaveAide.waypoints.Add((MovingPlatformWaypoint)obj, number);
                 }
             }
-            wavenum = 0;
+            number = 0;
             foreach (MapObject obj in objects)
             {
                 if (obj is ButtonTarget)
                 {
-                    wavenum++;
-                    SaveAide.targets.Add((ButtonTarget)obj, wavenum);
+                    number++;
+                    SaveAide.targets.Add((ButtonTarget)obj, number);
                 }
             }
 

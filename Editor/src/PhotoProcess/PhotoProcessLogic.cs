@@ -66,8 +66,7 @@ namespace Editor.PhotoProcess {
                     map.Save(output);
                     output.Close();
                 } catch (FileNotFoundException) {
-                    String error = "Map file '" + level + "' in progression.txt not found";
-                    return error;
+                    return "Map file '" + level + "' in progression.txt not found";
                 }
             }
             return null;
