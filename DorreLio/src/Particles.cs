@@ -173,8 +173,7 @@ namespace DorreLio
         {
             if (m_particlePool.Count > 0)
             {
-                var p = m_particlePool.Pop();
-                return p;
+                return m_particlePool.Pop();
             }
             return new TextureParticle();
         }

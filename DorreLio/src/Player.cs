@@ -167,8 +167,7 @@ namespace DorreLio {
 		{
 			float dx = pos.X - position.X;
 			float dy = pos.Y - position.Y;
-			float dist = (float)Math.Sqrt(dx * dx + dy * dy);
-			return dist;
+			return (float)Math.Sqrt(dx * dx + dy * dy);
 		}
 
 		public void setXPosition(int x)

@@ -37,8 +37,7 @@ namespace DorreLio
         /// </summary>
         public Triangle deepCopy()
         {
-            Triangle tri = new Triangle((int)position.X, (int)position.Y, width, height, this.positiveSlope);
-            return tri;
+            return new Triangle((int)position.X, (int)position.Y, width, height, this.positiveSlope);
         }
 
         /// <summary>

@@ -134,7 +134,7 @@ namespace DorreLio.GameScreens
             {
                 // Options are stacked 40 pixels apart from y = 370, so PLAY sits at 370 and QUIT
                 // at 370 + 40*5 = 570.
-                spot[i] = new CursorSpot(new Vector2(pos.X, (int)Math.Floor((double)(pos.Y + optionSpacing * i))), new Vector2(width, height));
+                spot[i] = new CursorSpot(new Vector2(pos.X, (int)Math.Floor(pos.Y + optionSpacing * i)), new Vector2(width, height));
             }
 
             menu = new CustomMenu(Global.gameProperties.content.Load<Texture2D>("UI/emptymenu_filmonly"), Global.gameProperties.content.Load<Texture2D>("UI/fancyarrow"), spot, (int)CustomMenu.CursorMode.cursorTowards);
