@@ -225,13 +225,13 @@ namespace BackgroundImporter
                             // Visible rows of this tile, clamped to 0..Height. With a camera at
                             // Top 0, Bottom 480, a strip at i=400 and Height 200, this is min(480,
                             // 600, 80, 200) = 80. Off-screen tiles add 0 to the light weights.
-                            int height = (int)MathHelper.Max(0, MathHelper.Min(MathHelper.Min(MathHelper.Min(cameraBounds.Height, i + layerStrip.Height - cameraBounds.Top), cameraBounds.Bottom - i), layerStrip.Height));
+                            int height = MathHelper.Max(0, MathHelper.Min(MathHelper.Min(MathHelper.Min(cameraBounds.Height, i + layerStrip.Height - cameraBounds.Top), cameraBounds.Bottom - i), layerStrip.Height));
 
                             totalHeight += height;
                             ambientLight += layerStrip.ambientLight.ToVector3() * height;
                             directionalLight += layerStrip.directionalLight.ToVector3() * height;
                             directionalDir += layerStrip.directionalDir * height;
-                            flashAlpha += (int)(layerStrip.flashalpha * height);
+                            flashAlpha += layerStrip.flashalpha * height;
                         }
                     }
                     else
@@ -241,12 +241,12 @@ namespace BackgroundImporter
                         for (int i = 0; (i < Math.Max(1, layer.repeaty) || layer.repeaty == -1) && offsetY < mapSize.Height; i++)
                         {
                             layerStrip.Draw(batch, cameraBounds, mapSize, (int)offset.X, offsetY, drawDebug, pass);
-                            int height = (int)MathHelper.Max(0, MathHelper.Min(MathHelper.Min(MathHelper.Min(cameraBounds.Height, offsetY + layerStrip.Height - cameraBounds.Top), cameraBounds.Bottom - offsetY), layerStrip.Height));
+                            int height = MathHelper.Max(0, MathHelper.Min(MathHelper.Min(MathHelper.Min(cameraBounds.Height, offsetY + layerStrip.Height - cameraBounds.Top), cameraBounds.Bottom - offsetY), layerStrip.Height));
                             totalHeight += height;
                             ambientLight += layerStrip.ambientLight.ToVector3() * height;
                             directionalLight += layerStrip.directionalLight.ToVector3() * height;
                             directionalDir += layerStrip.directionalDir * height;
-                            flashAlpha += (int)(layerStrip.flashalpha * height);
+                            flashAlpha += layerStrip.flashalpha * height;
 
                             offsetY += layerStrip.Height;
                         }
@@ -257,12 +257,12 @@ namespace BackgroundImporter
                         t.Draw(batch, cameraBounds, mapSize, (int)offset.X, lastY, drawDebug, pass);
                         // Same visible-row clamp for the transition band, which spans lastY +
                         // t.offset for t.spacing rows.
-                        int height = (int)MathHelper.Max(0, MathHelper.Min(MathHelper.Min(MathHelper.Min(cameraBounds.Height, lastY + t.offset + t.spacing - cameraBounds.Top), cameraBounds.Bottom - (lastY + t.offset)), t.spacing));
+                        int height = MathHelper.Max(0, MathHelper.Min(MathHelper.Min(MathHelper.Min(cameraBounds.Height, lastY + t.offset + t.spacing - cameraBounds.Top), cameraBounds.Bottom - (lastY + t.offset)), t.spacing));
                         totalHeight += height;
                         ambientLight += t.ambientLight.ToVector3() * height;
                         directionalLight += t.directionalLight.ToVector3() * height;
                         directionalDir += t.directionalDir * height;
-                        flashAlpha += (int)(t.flashalpha * height);
+                        flashAlpha += t.flashalpha * height;
                     }
                 }
 
