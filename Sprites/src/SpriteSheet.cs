@@ -90,7 +90,7 @@ namespace Sprites {
             for(int i = 0; i < maxcount; i++) {
                 if(tempdata[i] == color) {
                     // Index to x and y by row-major order; with width 32, index 70 gives (6, 2).
-                    return new Vector2((int)i % this.Width(animation, frame), (int)Math.Floor((float)i / (float)this.Width(animation, frame)));
+                    return new Vector2(i % this.Width(animation, frame), (int)Math.Floor((float)i / this.Width(animation, frame)));
                 }
             }
             // Null means no pixel matched exactly, alpha included.
