@@ -410,7 +410,7 @@ namespace Tilesets
                 tiles[x] = new Tile[Height];
                 for (int y = 0; y < tiles[x].Length; y++)
                 {
-                    tiles[x][y] = new Tile((Tileset)null, 0);
+                    tiles[x][y] = new Tile(null, 0);
                 }
             }
         }
@@ -490,7 +490,7 @@ namespace Tilesets
                 tiles[x] = new Tile[newBounds.Height];
                 for (int y = 0; y < tiles[x].Length; y++)
                 {
-                    tiles[x][y] = new Tile((Tileset)null);
+                    tiles[x][y] = new Tile(null);
                 }
             }
 
@@ -924,7 +924,7 @@ namespace Tilesets
                 tiles[x] = new Tile[bounds.Height];
                 for (int y = 0; y < tiles[x].Length; y++)
                 {
-                    tiles[x][y] = new Tile((Tileset)null);
+                    tiles[x][y] = new Tile(null);
                 }
             }
             for (int x = 0; x < bounds.Width; x++)
