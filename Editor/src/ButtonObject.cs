@@ -124,7 +124,7 @@ namespace Editor
             attachedToN = -1;
             if (attachedTo != null)
             {
-                attachedToN = SaveAide.GetIndex((ButtonTarget)attachedTo);
+                attachedToN = SaveAide.GetIndex(attachedTo);
             }
             foreach (ButtonTarget target in targets)
             {

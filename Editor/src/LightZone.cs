@@ -43,7 +43,7 @@ namespace Editor
 
         public override void ExtractReferences()
         {
-            thisN = SaveAide.GetIndex((ButtonTarget)this);
+            thisN = SaveAide.GetIndex(this);
         }
 
 

@@ -66,12 +66,12 @@ namespace Editor
                 Vector2 d = last.PixelCenter;
                 Vector2 dir = Vector2.Normalize(a - d);
                 Vector2 vect = new Vector2(d.X, d.Y);
-                float rot = (float)Math.Atan2((double)dir.Y, (double)dir.X);
+                float rot = (float)Math.Atan2(dir.Y, dir.X);
                 // Draws arrow segments, each clipped to the remaining distance, until the cursor
                 // passes the next waypoint on both axes; two waypoints on one tile get no arrow.
                 while (a != d && (Math.Sign(vect.X - a.X) != Math.Sign(dir.X) || Math.Sign(vect.Y - a.Y) != Math.Sign(dir.Y)))
                 {
-                    batch.Draw(arrowLine, vect, new Rectangle(0, 0, (int)Math.Min(Vector2.Distance(a, vect), arrowLine.Width), arrowLine.Height), Color.White, rot, new Vector2(0, (float)(arrowLine.Height / 2)), 1, SpriteEffects.None, 1);
+                    batch.Draw(arrowLine, vect, new Rectangle(0, 0, (int)Math.Min(Vector2.Distance(a, vect), arrowLine.Width), arrowLine.Height), Color.White, rot, new Vector2(0, arrowLine.Height / 2), 1, SpriteEffects.None, 1);
                     vect += dir * arrowLine.Width;
                 }
                 seen.Add(last);
@@ -96,7 +96,7 @@ namespace Editor
         public override void ExtractReferences()
         {
             firstN = SaveAide.GetIndex(first);
-            thisN = SaveAide.GetIndex((ButtonTarget)this);
+            thisN = SaveAide.GetIndex(this);
         }
 
         public override MapLoader.MapObject GetLoaderObject()

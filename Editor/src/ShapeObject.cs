@@ -30,7 +30,7 @@ namespace Editor
         {
             // Starts with the "moving platform" tileset; the factory overwrites the first tile
             // with the tileset each kind actually uses.
-            shape = new TileGroup(new Vector2(1f, 1f), false, true, 64, 64, TilesetManager.GetTileset("moving platform"));
+            shape = new TileGroup(new Vector2(1f, 1f), false, true, Global.TILESIZEX, Global.TILESIZEY, TilesetManager.GetTileset("moving platform"));
         }
 
         public override void DrawOutline(SpriteBatch batch, Color color)

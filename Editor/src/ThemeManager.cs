@@ -108,21 +108,21 @@ namespace Editor {
             if ((theme.Length > 8 && theme.Substring(theme.Length - 8).Equals("exterior")) || theme.Equals("the approach")) tileset = "stone_exterior";
             // The empty tileset is registered first, so it is the one that 0 in the id lists below
             // and GetTileset(0) are expected to return.
-            emptyTileset = new Tileset(null, null, null, null, false, 0, 0, false, false, false, 64, 64);
+            emptyTileset = new Tileset(null, null, null, null, false, 0, 0, false, false, false, Global.TILESIZEX, Global.TILESIZEY);
             TilesetManager.AddTileset("empty", emptyTileset);
-            TilesetManager.AddTileset("stone", new Tileset(TryLoadResource<Texture2D>(theme, tileset), null, null, TryLoadResource<Texture2D>(theme, tileset + "_bg"), false, 1, 1, true, true, false, 64, 64));
-            TilesetManager.AddTileset("stone triangle", new Tileset(TryLoadResource<Texture2D>(theme, tileset), null, null, TryLoadResource<Texture2D>(theme, tileset + "_bg"), true, 1, 2, true, true, false, 64, 64));
-            TilesetManager.AddTileset("reflective", new Tileset(TryLoadResource<Texture2D>(theme, "reflective"), null, null, null, false, 2, 3, true, false, false, 64, 64));
-            TilesetManager.AddTileset("moving platform", new Tileset(TryLoadResource<Texture2D>(theme, "platform"), null, null, null, false, 3, 4, true, true, false, 64, 64));
-            TilesetManager.AddTileset("light", new Tileset(TryLoadResource<Texture2D>(theme, "light_lit"), null, null, null, false, 4, 5, true, true, true, 64, 64));
-            TilesetManager.AddTileset("zone", new Tileset(TryLoadResource<Texture2D>(theme, "special"), null, null, null, false, 5, 6, false, false, false, 64, 64));
+            TilesetManager.AddTileset("stone", new Tileset(TryLoadResource<Texture2D>(theme, tileset), null, null, TryLoadResource<Texture2D>(theme, tileset + "_bg"), false, 1, 1, true, true, false, Global.TILESIZEX, Global.TILESIZEY));
+            TilesetManager.AddTileset("stone triangle", new Tileset(TryLoadResource<Texture2D>(theme, tileset), null, null, TryLoadResource<Texture2D>(theme, tileset + "_bg"), true, 1, 2, true, true, false, Global.TILESIZEX, Global.TILESIZEY));
+            TilesetManager.AddTileset("reflective", new Tileset(TryLoadResource<Texture2D>(theme, "reflective"), null, null, null, false, 2, 3, true, false, false, Global.TILESIZEX, Global.TILESIZEY));
+            TilesetManager.AddTileset("moving platform", new Tileset(TryLoadResource<Texture2D>(theme, "platform"), null, null, null, false, 3, 4, true, true, false, Global.TILESIZEX, Global.TILESIZEY));
+            TilesetManager.AddTileset("light", new Tileset(TryLoadResource<Texture2D>(theme, "light_lit"), null, null, null, false, 4, 5, true, true, true, Global.TILESIZEX, Global.TILESIZEY));
+            TilesetManager.AddTileset("zone", new Tileset(TryLoadResource<Texture2D>(theme, "special"), null, null, null, false, 5, 6, false, false, false, Global.TILESIZEX, Global.TILESIZEY));
             // This tileset shares 1 as its first number with the stone tilesets.
-            TilesetManager.AddTileset("invisible", new Tileset(TryLoadResource<Texture2D>(theme, "invisible_draw"), null, null, null, false, 1, 7, true, true, false, 64, 64));
-            TilesetManager.AddTileset("zone point", new Tileset(TryLoadResource<Texture2D>(theme, "special2"), null, null, null, false, 7, 8, false, false, false, 64, 64));
-            TilesetManager.AddTileset("black", new Tileset(TryLoadResource<Texture2D>(theme, "black"), null, null, null, false, 8, 10, false, false, false, 64, 64));
-            TilesetManager.AddTileset("generic stone 1", new Tileset(TryLoadResource<Texture2D>(theme, "genstone1"), null, null, null, false, 1, 11, true, true, false, 64, 64));
-            TilesetManager.AddTileset("generic stone 2", new Tileset(TryLoadResource<Texture2D>(theme, "genstone2"), null, null, null, false, 1, 12, true, true, false, 64, 64));
-            TilesetManager.AddTileset("reflective triangle", new Tileset(TryLoadResource<Texture2D>(theme, "reflective"), null, null, null, true, 2, 13, true, false, false, 64, 64));
+            TilesetManager.AddTileset("invisible", new Tileset(TryLoadResource<Texture2D>(theme, "invisible_draw"), null, null, null, false, 1, 7, true, true, false, Global.TILESIZEX, Global.TILESIZEY));
+            TilesetManager.AddTileset("zone point", new Tileset(TryLoadResource<Texture2D>(theme, "special2"), null, null, null, false, 7, 8, false, false, false, Global.TILESIZEX, Global.TILESIZEY));
+            TilesetManager.AddTileset("black", new Tileset(TryLoadResource<Texture2D>(theme, "black"), null, null, null, false, 8, 10, false, false, false, Global.TILESIZEX, Global.TILESIZEY));
+            TilesetManager.AddTileset("generic stone 1", new Tileset(TryLoadResource<Texture2D>(theme, "genstone1"), null, null, null, false, 1, 11, true, true, false, Global.TILESIZEX, Global.TILESIZEY));
+            TilesetManager.AddTileset("generic stone 2", new Tileset(TryLoadResource<Texture2D>(theme, "genstone2"), null, null, null, false, 1, 12, true, true, false, Global.TILESIZEX, Global.TILESIZEY));
+            TilesetManager.AddTileset("reflective triangle", new Tileset(TryLoadResource<Texture2D>(theme, "reflective"), null, null, null, true, 2, 13, true, false, false, Global.TILESIZEX, Global.TILESIZEY));
 
             // With content false the door textures keep whatever the previous theme loaded, and
             // the background is loaded without LoadContent.

@@ -141,7 +141,7 @@ namespace Editor.PhotoProcess {
                     output.Close();
 
                     if (progress != null)
-                        progress((float)i / (float)levels.Count );
+                        progress((float)i / levels.Count );
                     levelsDone++;
                 } catch (FileNotFoundException) {
                     String error = "Map file '" + level + "' in progression.txt not found";
