@@ -312,7 +312,7 @@ namespace DorreLio
             }
             else
             {
-                cursorLoc[cursorSpot].value = (int)MathHelper.Clamp(cursorLoc[cursorSpot].value + dir, cursorLoc[cursorSpot].valueMin, cursorLoc[cursorSpot].valueMax);
+                cursorLoc[cursorSpot].value = MathHelper.Clamp(cursorLoc[cursorSpot].value + dir, cursorLoc[cursorSpot].valueMin, cursorLoc[cursorSpot].valueMax);
             }
                 // The slider sound only plays when the value really changed, so pushing against a
                 // clamped end stays silent.

@@ -83,8 +83,8 @@ namespace DorreLio
             // Counts the camera-sized tiles needed to cover the map, assuming 64-pixel tiles.
             // Example: a 100-wide map over a 1280 camera gives ceil(6400/1280) = 5.
             Vector2 repeats = new Vector2(
-                (float)Math.Ceiling((float)(Global.gameState.level.currentMap.width * 64) / (float)Global.gameState.camera.Width),
-                (float)Math.Ceiling((float)(Global.gameState.level.currentMap.height * 64) / (float)Global.gameState.camera.Height));
+                (float)Math.Ceiling((float)(Global.gameState.level.currentMap.width * 64) / Global.gameState.camera.Width),
+                (float)Math.Ceiling((float)(Global.gameState.level.currentMap.height * 64) / Global.gameState.camera.Height));
 
             Vector2 base_position = new Vector2(
                 (float)Math.Floor(Global.gameState.camera.Left / Global.gameState.camera.Width),

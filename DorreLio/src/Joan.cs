@@ -135,11 +135,11 @@ namespace DorreLio
             // Skips the shadow near the render target's edges, because GetData on a rectangle that
             // runs outside the texture throws.
             if ( drawPos.X < playerShadow.Width*2   || drawPos.Y < playerShadow.Height*2 || 
-                 drawPos.X >= ((Texture2D)Global.gameState.level.backgroundRT).Width - playerShadow.Width*2  ||
-                 drawPos.Y >= ((Texture2D)Global.gameState.level.backgroundRT).Height - playerShadow.Height*2)
+                 drawPos.X >= Global.gameState.level.backgroundRT.Width - playerShadow.Width*2  ||
+                 drawPos.Y >= Global.gameState.level.backgroundRT.Height - playerShadow.Height*2)
                 return;
 
-            ((Texture2D)Global.gameState.level.backgroundRT).GetData<Color>(0, new Rectangle((int)drawPos.X, (int)drawPos.Y, playerShadow.Width*2, playerShadow.Height*2), bgData, 0, bgData.Length);
+            Global.gameState.level.backgroundRT.GetData<Color>(0, new Rectangle((int)drawPos.X, (int)drawPos.Y, playerShadow.Width*2, playerShadow.Height*2), bgData, 0, bgData.Length);
             // The mask starts as the current frame of the player's sprite.
             sprite.GetFrameImage(ref playerShadow);
             playerShadow.GetData<Color>(shadowData);

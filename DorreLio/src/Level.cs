@@ -325,11 +325,11 @@ namespace DorreLio
             {
                 // The strip is repeated one extra time past the screen width and placed from the
                 // camera's left edge, so the bottom of the level is covered while scrolling.
-                for (int i = 0; i <= (int)Math.Ceiling((float)Global.gameProperties.VIRTUALWIDTH / (float)bottomless.Width); i++)
+                for (int i = 0; i <= (int)Math.Ceiling((float)Global.gameProperties.VIRTUALWIDTH / bottomless.Width); i++)
                 {
                     // Map height is in 64-pixel tiles; the strip is placed flush with the bottom
                     // edge of the map.
-                    spriteBatch.Draw(bottomless, new Vector2(Global.gameState.camera.Left + (i * bottomless.Width), (float)(currentMap.height * 64 - bottomless.Height)), Color.White);
+                    spriteBatch.Draw(bottomless, new Vector2(Global.gameState.camera.Left + (i * bottomless.Width), currentMap.height * 64 - bottomless.Height), Color.White);
                 }
             }
         }

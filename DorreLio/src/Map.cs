@@ -74,7 +74,7 @@ namespace DorreLio
             width = Global.gameProperties.VIRTUALWIDTH / 64;
             height = Global.gameProperties.VIRTUALHEIGHT / 64;
 
-            flashedTiles = new TileGroup(Level.FLASH_SIZE, 64, 64, null);
+            flashedTiles = new TileGroup(Level.FLASH_SIZE, MapManager.tileSizeX, MapManager.tileSizeY, null);
         }
 
         /// <summary>
@@ -139,7 +139,7 @@ namespace DorreLio
 
             map.tiles = new Tile[map.width, map.height];
 
-            map.backgroundTiles = new TileGroup(new Vector2(map.width, map.height),64,64,TilesetManager.GetTileset("stone"));
+            map.backgroundTiles = new TileGroup(new Vector2(map.width, map.height),MapManager.tileSizeX,MapManager.tileSizeY,TilesetManager.GetTileset("stone"));
 
             //the triangle shape tiles are a lot bigger than the things they're trying hit.
             //the math of the following converts those oversized triangle shape tiles to appropriate sized shapes.
@@ -820,7 +820,7 @@ namespace DorreLio
                         for (int y = 0; y < g.Height; y++)
                             if (g.GetTileLocal(x, y).tileset != null)
                                 if (!g.GetTileLocal(x,y).tileset.flashable || g.GetTileLocal(x,y).background)
-                                    g.SetTileLocal(x, y, new Tile((Tileset)null));
+                                    g.SetTileLocal(x, y, new Tile(null));
                     g.UpdateGroup();
 
 

@@ -185,8 +185,8 @@ namespace DorreLio {
                     true,   // occludes from light (ie, casts shadows from lighting effects)
                     true,   // occludes from view (ie, isn't fogged over)
                     false,   // is a light
-                    64,     // tpl
-                    64)     // tpp
+                    tileSizeX, // tpl
+                    tileSizeY) // tpp
                                            );
 
             Tilesets.TilesetManager.AddTileset("stone triangle", new Tilesets.Tileset(
@@ -200,8 +200,8 @@ namespace DorreLio {
                     true,   // occludes from light (ie, casts shadows from lighting effects)
                     true,   // occludes from view (ie, isn't fogged over)
                     false,   // is a light
-                    64,     // tpl
-                    64)     // tpp
+                    tileSizeX, // tpl
+                    tileSizeY) // tpp
                                            );
 
             // reflective tiles LOOK like stone tiles, they are the 'interacting' tiles in the levels
@@ -218,8 +218,8 @@ namespace DorreLio {
                     true,   // occludes from light (ie, casts shadows from lighting effects)
                     false,   // occludes from view (ie, isn't fogged over)
                     false,   // is a light
-                    64,     // tpl
-                    64)     // tpp
+                    tileSizeX, // tpl
+                    tileSizeY) // tpp
                                            );
 
             Tilesets.TilesetManager.AddTileset("moving platform", new Tilesets.Tileset(
@@ -233,8 +233,8 @@ namespace DorreLio {
                     true,   // occludes from light (ie, casts shadows from lighting effects)
                     true,   // occludes from view (ie, isn't fogged over)
                     false,   // is a light
-                    64,     // tpl
-                    64)     // tpp
+                    tileSizeX, // tpl
+                    tileSizeY) // tpp
                                            );
 
 
@@ -249,8 +249,8 @@ namespace DorreLio {
                     true,   // occludes from light (ie, casts shadows from lighting effects)
                     true,   // occludes from view (ie, isn't fogged over)
                     true,   // is a light
-                    64,     // tpl
-                    64)     // tpp
+                    tileSizeX, // tpl
+                    tileSizeY) // tpp
                                            );
 
 
@@ -265,8 +265,8 @@ namespace DorreLio {
                     false,   // occludes from light (ie, casts shadows from lighting effects)
                     false,   // occludes from view (ie, isn't fogged over)
                     false,   // is a light
-                    64,     // tpl
-                    64)     // tpp
+                    tileSizeX, // tpl
+                    tileSizeY) // tpp
                                            );
 
             Tilesets.TilesetManager.AddTileset("invisible", new Tilesets.Tileset(
@@ -280,8 +280,8 @@ namespace DorreLio {
                     true,   // occludes from light (ie, casts shadows from lighting effects)
                     true,   // occludes from view (ie, isn't fogged over)
                     false,   // is a light
-                    64,     // tpl
-                    64)     // tpp
+                    tileSizeX, // tpl
+                    tileSizeY) // tpp
                                            );
 
             Tilesets.TilesetManager.AddTileset("zone point", new Tilesets.Tileset(
@@ -295,8 +295,8 @@ namespace DorreLio {
                     false,   // occludes from light (ie, casts shadows from lighting effects)
                     false,   // occludes from view (ie, isn't fogged over)
                     false,   // is a light
-                    64,     // tpl
-                    64)     // tpp
+                    tileSizeX, // tpl
+                    tileSizeY) // tpp
                                            );
 
             Tilesets.TilesetManager.AddTileset("black", new Tilesets.Tileset(
@@ -310,8 +310,8 @@ namespace DorreLio {
                     false,   // occludes from light (ie, casts shadows from lighting effects)
                     false,   // occludes from view (ie, isn't fogged over)
                     false,   // is a light
-                    64,     // tpl
-                    64)     // tpp
+                    tileSizeX, // tpl
+                    tileSizeY) // tpp
                                            );
 
 
@@ -326,8 +326,8 @@ namespace DorreLio {
                     true,   // occludes from light (ie, casts shadows from lighting effects)
                     true,   // occludes from view (ie, isn't fogged over)
                     false,   // is a light
-                    64,     // tpl
-                    64)     // tpp
+                    tileSizeX, // tpl
+                    tileSizeY) // tpp
                                            );
 
                 Tilesets.TilesetManager.AddTileset("genstone2", new Tilesets.Tileset(
@@ -341,8 +341,8 @@ namespace DorreLio {
                     true,   // occludes from light (ie, casts shadows from lighting effects)
                     true,   // occludes from view (ie, isn't fogged over)
                     false,   // is a light
-                    64,     // tpl
-                    64)     // tpp
+                    tileSizeX, // tpl
+                    tileSizeY) // tpp
                                            );
 
                 Tilesets.TilesetManager.AddTileset("reflective triangle", new Tilesets.Tileset(
@@ -356,8 +356,8 @@ namespace DorreLio {
                     true,   // occludes from light (ie, casts shadows from lighting effects)
                     false,   // occludes from view (ie, isn't fogged over)
                     false,   // is a light
-                    64,     // tpl
-                    64)     // tpp
+                    tileSizeX, // tpl
+                    tileSizeY) // tpp
                                            );
 
                 Tilesets.TilesetManager.AddTileset("light unlit", new Tilesets.Tileset(
@@ -371,8 +371,8 @@ namespace DorreLio {
                     true,   // occludes from light (ie, casts shadows from lighting effects)
                     true,   // occludes from view (ie, isn't fogged over)
                     false,   // is a light
-                    64,     // tpl
-                    64)     // tpp
+                    tileSizeX, // tpl
+                    tileSizeY) // tpp
                                            );
 
             //

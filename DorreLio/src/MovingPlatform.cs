@@ -293,8 +293,8 @@ namespace DorreLio
         {
             get
             {
-                return new Rectangle((int)(shape.bounds.X * 64), (int)(shape.bounds.Y * 64),
-                    (int)(shape.bounds.Width * 64), (int)(shape.bounds.Height * 64));
+                return new Rectangle(shape.bounds.X * 64, shape.bounds.Y * 64,
+                    shape.bounds.Width * 64, shape.bounds.Height * 64);
             }
         }
 
@@ -306,7 +306,7 @@ namespace DorreLio
         {
             this.shape = shape;
             this.firstN = firstN;
-            this.position = new Vector2((int)(shape.bounds.X * 64), (int)(shape.bounds.Y * 64));
+            this.position = new Vector2(shape.bounds.X * 64, shape.bounds.Y * 64);
             editorPosition = position;
             cueIndex = PlatformSoundManager.RegisterPlatform(position);
         }

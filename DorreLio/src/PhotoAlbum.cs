@@ -157,7 +157,7 @@ namespace DorreLio
             // With 68 photos, 17 found gives 0.25 and unlocks the first tier. The tiers are nested
             // because each implies the ones below. An empty album gives 0/0 = NaN, which fails
             // every comparison. Unlock is called again on each find.
-            float pct = (float)numTaken / (float)foundPhotos.Length;
+            float pct = (float)numTaken / foundPhotos.Length;
             if (pct >= .25)
             {
                 AchievementManager.Unlock(AchievementManager.AchievementId.POLAROID_25);

@@ -679,13 +679,13 @@ namespace DorreLio {
 				Rectangle playerBottomLeft = steepTri.getRectangle(this);
 				// The 5 px window on either side of the slope edge is what blocks movement toward
 				// the slope.
-				float dx = (float)playerBottomLeft.Left - ((float)(position.X + Width));
+				float dx = playerBottomLeft.Left - (position.X + Width);
 				if (dx < 5 && dx > -5) {
 					canMoveRight = false;
 
 				}
 			} else if (!steepTri.positiveSlope) { 
-				float dx = position.X - (float)steepTri.getRectangle(this).Right;
+				float dx = position.X - steepTri.getRectangle(this).Right;
 				if (dx < 5 && dx > -5) {
 					canMoveLeft = false;
 				}

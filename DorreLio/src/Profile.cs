@@ -218,8 +218,8 @@ namespace DorreLio
             }
             // Runs even after a failed load, so the volume has whatever value was read before the
             // failure, or the default of 10, which gives 1.0.
-            Talmevik.MusicManager.MusicVolume = ((float)volmusic) / 10f;
-            Talmevik.MusicManager.SoundVolume = ((float)volsound) / 10f;
+            Talmevik.MusicManager.MusicVolume = volmusic / 10f;
+            Talmevik.MusicManager.SoundVolume = volsound / 10f;
         }
         public void saveProfile()
         {
@@ -242,24 +242,24 @@ namespace DorreLio
             writer.Write(screenHeight);
             writer.Write(ZoneManager.customLevelsCompleted);
             Global.gameProperties.photoAlbum.savePictures(writer);
-            writer.Write((string)Global.gameState.controlManager.controlsPC["jump"].descriptor());
-            writer.Write((string)Global.gameState.controlManager.controlsPC["flash"].descriptor());
-            writer.Write((string)Global.gameState.controlManager.controlsPC["left"].descriptor());
-            writer.Write((string)Global.gameState.controlManager.controlsPC["right"].descriptor());
-            writer.Write((string)Global.gameState.controlManager.controlsPC["flash_dismiss"].descriptor());
-            writer.Write((string)Global.gameState.controlManager.controlsPC["peekdown"].descriptor());
-            writer.Write((string)Global.gameState.controlManager.controlsPC["peekleft"].descriptor());
-            writer.Write((string)Global.gameState.controlManager.controlsPC["peekright"].descriptor());
-            writer.Write((string)Global.gameState.controlManager.controlsPC["peekup"].descriptor());
-            writer.Write((string)Global.gameState.controlManager.controlsXBox["jump"].descriptor());
-            writer.Write((string)Global.gameState.controlManager.controlsXBox["flash"].descriptor());
-            writer.Write((string)Global.gameState.controlManager.controlsXBox["left"].descriptor());
-            writer.Write((string)Global.gameState.controlManager.controlsXBox["right"].descriptor());
-            writer.Write((string)Global.gameState.controlManager.controlsXBox["flash_dismiss"].descriptor());
-            writer.Write((string)Global.gameState.controlManager.controlsXBox["peekdown"].descriptor());
-            writer.Write((string)Global.gameState.controlManager.controlsXBox["peekleft"].descriptor());
-            writer.Write((string)Global.gameState.controlManager.controlsXBox["peekright"].descriptor());
-            writer.Write((string)Global.gameState.controlManager.controlsXBox["peekup"].descriptor());
+            writer.Write(Global.gameState.controlManager.controlsPC["jump"].descriptor());
+            writer.Write(Global.gameState.controlManager.controlsPC["flash"].descriptor());
+            writer.Write(Global.gameState.controlManager.controlsPC["left"].descriptor());
+            writer.Write(Global.gameState.controlManager.controlsPC["right"].descriptor());
+            writer.Write(Global.gameState.controlManager.controlsPC["flash_dismiss"].descriptor());
+            writer.Write(Global.gameState.controlManager.controlsPC["peekdown"].descriptor());
+            writer.Write(Global.gameState.controlManager.controlsPC["peekleft"].descriptor());
+            writer.Write(Global.gameState.controlManager.controlsPC["peekright"].descriptor());
+            writer.Write(Global.gameState.controlManager.controlsPC["peekup"].descriptor());
+            writer.Write(Global.gameState.controlManager.controlsXBox["jump"].descriptor());
+            writer.Write(Global.gameState.controlManager.controlsXBox["flash"].descriptor());
+            writer.Write(Global.gameState.controlManager.controlsXBox["left"].descriptor());
+            writer.Write(Global.gameState.controlManager.controlsXBox["right"].descriptor());
+            writer.Write(Global.gameState.controlManager.controlsXBox["flash_dismiss"].descriptor());
+            writer.Write(Global.gameState.controlManager.controlsXBox["peekdown"].descriptor());
+            writer.Write(Global.gameState.controlManager.controlsXBox["peekleft"].descriptor());
+            writer.Write(Global.gameState.controlManager.controlsXBox["peekright"].descriptor());
+            writer.Write(Global.gameState.controlManager.controlsXBox["peekup"].descriptor());
             
             // Only official levels are saved. Custom levels are counted through
             // customLevelsCompleted instead.

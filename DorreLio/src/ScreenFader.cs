@@ -51,9 +51,9 @@ namespace DorreLio
                     // Colours are stored with straight alpha and premultiplied here for
                     // SpriteBatch's default blending. The background, when set, is drawn beneath
                     // the fade colour.
-                    spriteBatch.Draw(Global.gameProperties.debugPixel, new Rectangle(0, 0, Global.gameProperties.VIRTUALWIDTH, Global.gameProperties.VIRTUALHEIGHT), Color.FromNonPremultiplied((int)background.R, (int)background.G, (int)background.B, (int)background.A));
+                    spriteBatch.Draw(Global.gameProperties.debugPixel, new Rectangle(0, 0, Global.gameProperties.VIRTUALWIDTH, Global.gameProperties.VIRTUALHEIGHT), Color.FromNonPremultiplied(background.R, background.G, background.B, background.A));
                 }
-                spriteBatch.Draw(Global.gameProperties.debugPixel, new Rectangle(0, 0, Global.gameProperties.VIRTUALWIDTH, Global.gameProperties.VIRTUALHEIGHT), null, Color.FromNonPremultiplied((int)current.R, (int)current.G, (int)current.B, (int)current.A), 0, Vector2.Zero, SpriteEffects.None, 0.1f);
+                spriteBatch.Draw(Global.gameProperties.debugPixel, new Rectangle(0, 0, Global.gameProperties.VIRTUALWIDTH, Global.gameProperties.VIRTUALHEIGHT), null, Color.FromNonPremultiplied(current.R, current.G, current.B, current.A), 0, Vector2.Zero, SpriteEffects.None, 0.1f);
             }
         }
 

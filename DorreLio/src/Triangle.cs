@@ -51,7 +51,7 @@ namespace DorreLio
         //returns the adjustedVelocity that fits the triangle
         public float adjustVelocity(float velocity)
         {
-            return velocity * (float)((double)width / hypotenuse);
+            return velocity * (float)(width / hypotenuse);
         }
 
         /// <summary>
@@ -148,7 +148,7 @@ namespace DorreLio
         /// </summary>
         public double slope()
         {
-            double temp = (double)height / (double)width;
+            double temp = (double)height / width;
             return (positiveSlope ? temp : 0 - temp);
         }
 

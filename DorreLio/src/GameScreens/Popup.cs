@@ -21,9 +21,9 @@ namespace DorreLio.GameScreens
         /// Starts above the screen by the popup's height plus a 200px margin, offset 300px to the
         /// left.
         /// </summary>
-        Vector2 startPosition = new Vector2((float)(Global.gameProperties.VIRTUALWIDTH / 2 - 300), (float)(-1 * Global.gameState.popUpManager.PopupHeight - 200));
+        Vector2 startPosition = new Vector2(Global.gameProperties.VIRTUALWIDTH / 2 - 300, -1 * Global.gameState.popUpManager.PopupHeight - 200);
         TimeSpan upTime = TimeSpan.Zero;
-        Vector2 targetPosition = new Vector2((float)Global.gameProperties.VIRTUALWIDTH, (float)Global.gameProperties.VIRTUALHEIGHT) / 2;
+        Vector2 targetPosition = new Vector2(Global.gameProperties.VIRTUALWIDTH, Global.gameProperties.VIRTUALHEIGHT) / 2;
 
         float currentAngle;
         float targetAngle;
@@ -125,7 +125,7 @@ namespace DorreLio.GameScreens
                 startPosition = currentPosition;
                 startAngle = currentAngle;
 
-                targetPosition = new Vector2((float)(Global.gameProperties.VIRTUALWIDTH / 2 + 300), (float)(Global.gameProperties.VIRTUALHEIGHT + Global.gameState.popUpManager.PopupHeight + 200));
+                targetPosition = new Vector2(Global.gameProperties.VIRTUALWIDTH / 2 + 300, Global.gameProperties.VIRTUALHEIGHT + Global.gameState.popUpManager.PopupHeight + 200);
                 // Rotates a further 1.5 × π/2 as the popup falls below the screen.
                 targetAngle = currentAngle - MathHelper.PiOver2 * 1.5f;
 
@@ -171,7 +171,7 @@ namespace DorreLio.GameScreens
             if (Global.gameState.popUpManager.HasMorePagesPrevious())
             {
                 spriteBatch.Draw(NewAlbum.pageArrow, new Vector2(Global.gameProperties.VIRTUALWIDTH / 2, 50 + (float)Math.Sin(arrowBobPosition) * 10f - (int)(90d * transitionPosition)),
-                    null, Color.White, 0f, new Vector2(NewAlbum.pageArrow.Width / 2, (float)NewAlbum.pageArrow.Height),
+                    null, Color.White, 0f, new Vector2(NewAlbum.pageArrow.Width / 2, NewAlbum.pageArrow.Height),
                     1f, SpriteEffects.FlipVertically, 1f);
             }
             if (Global.gameState.popUpManager.HasMorePagesNext())

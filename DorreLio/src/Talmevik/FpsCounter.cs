@@ -312,7 +312,7 @@ namespace Talmevik
                 {
                     // Milliseconds from stopwatch ticks; Elapsed keeps growing until End is
                     // called.
-                    return (float)(1000 * stopwatch.ElapsedTicks) / (float)Stopwatch.Frequency;
+                    return (float)(1000 * stopwatch.ElapsedTicks) / Stopwatch.Frequency;
                 }
             }
 
