@@ -46,11 +46,14 @@ namespace Editor
                     return mbackground;
             }
             // Also pushes the layers to the theme background, so assigning here changes what is
-            // drawn, not just the stored list.
+            // drawn, not just the stored list; as in the game, no layers show the theme's defaults.
             set
             {
                 mbackground = value;
-                ThemeManager.background.SetLayers(value);
+                if (value != null)
+                    ThemeManager.background.SetLayers(value);
+                else
+                    ThemeManager.background.SetDefaultLayers();
             }
         }
 

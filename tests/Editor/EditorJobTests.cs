@@ -48,6 +48,23 @@ namespace EditorTests
             return Path.Combine(Path.GetTempPath(), "editortest" + Guid.NewGuid().ToString("N"), name);
         }
 
+        /// <summary>Saves the file and opens it in the editor, answering No to the dialog that question picks out once it is up.</summary>
+        void OpenAnsweringNo(CameraObscuraMap file, Func<Form, bool> question)
+        {
+            string path = TempPath("opened.cmb");
+            Directory.CreateDirectory(Path.GetDirectoryName(path));
+            using (var writer = new BinaryWriter(File.Create(path))) file.Save(writer);
+            var answer = new Timer { Interval = 100 };
+            answer.Tick += (s, e) =>
+            {
+                foreach (Form form in Application.OpenForms.Cast<Form>().ToArray())
+                    if (question(form)) form.DialogResult = DialogResult.No;
+            };
+            answer.Start();
+            try { map.LoadMap(path); }
+            finally { answer.Dispose(); }
+        }
+
         [Fact]
         public void PaintedTilesAndLinkedObjectsSaveAndReadBack()
         {
@@ -110,21 +127,22 @@ namespace EditorTests
             var zone = new MapLoader.CheckpointObject(Vector2.Zero);
             zone.shape.tiles[0][0] = new Tile(-1, 0);
             file.objects.Add(zone);
-            string path = TempPath("empty.cmb");
-            Directory.CreateDirectory(Path.GetDirectoryName(path));
-            using (var writer = new BinaryWriter(File.Create(path))) file.Save(writer);
 
             // The user answers No (remove them) once the dialog is up.
-            var answer = new Timer { Interval = 100 };
-            answer.Tick += (s, e) =>
-            {
-                foreach (Form form in Application.OpenForms.Cast<Form>().ToArray())
-                    if (form is EmptyObjectsDialog) form.DialogResult = DialogResult.No;
-            };
-            answer.Start();
-            try { map.LoadMap(path); }
-            finally { answer.Dispose(); }
+            OpenAnsweringNo(file, form => form is EmptyObjectsDialog);
             Assert.Empty(map.GetObjectsOfType<MapObject>());
+        }
+
+        [Fact]
+        public void OpeningAMapWithoutLayersKeepsThemWhenAnsweredNoAndDraws()
+        {
+            var file = new CameraObscuraMap { theme = "default", width = 4, height = 4, objects = new List<MapLoader.MapObject>() };
+            file.tiles = new TileGroup(new Vector2(4, 4), 64, 64, null);
+
+            // The user answers No (keep the map's own layers) once the question is up.
+            OpenAnsweringNo(file, form => form.Text == "Warning");
+            Assert.Null(map.background);
+            map.Draw(new Microsoft.Xna.Framework.Graphics.SpriteBatch(null));
         }
 
         [Fact]
